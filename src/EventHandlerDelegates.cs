@@ -1,0 +1,7 @@
+namespace QUALERIO
+{
+    /// <summary>
+    /// Delegate for ready status events
+    /// </summary>
+    public delegate void ReadyEventHandler();
+}
