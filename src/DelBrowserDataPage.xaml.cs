@@ -80,10 +80,10 @@ namespace QUALERIO
             // user's checkbox states instead of reloading them from settings. Only afterwards is
             // the old queue emptied and the page marked dirty, so the next ApplyChanges builds the
             // queue again rather than appending to stale tasks.
-            if (Function.Function.TasksToExecute.Count != 0)
+            if (Function.TasksToExecute.Count != 0)
             {
                 MainWindow.main.IsDirty = true;
-                Function.Function.TasksToExecute.Clear();
+                Function.TasksToExecute.Clear();
             }
 
             Helper.FlushMouseMessages();
@@ -144,7 +144,7 @@ namespace QUALERIO
                     DelChrome.Visibility = Visibility.Visible;
                     // Saved settings decide the check state only on a fresh visit (no queued
                     // tasks) or after a change. Otherwise the user's earlier choice stays.
-                    if (Function.Function.TasksToExecute.Count == 0 || MainWindow.main.IsDirty)
+                    if (Function.TasksToExecute.Count == 0 || MainWindow.main.IsDirty)
                     {
                         if (Function.Properties.Settings.Default.DelChrome) DelChrome.IsChecked = true;
                         else DelChrome.IsChecked = false;
@@ -172,7 +172,7 @@ namespace QUALERIO
                 if (kv.Key.Name.Contains("Mozilla"))
                 {
                     DelFirefox.Visibility = Visibility.Visible;
-                    if (Function.Function.TasksToExecute.Count == 0 || MainWindow.main.IsDirty)
+                    if (Function.TasksToExecute.Count == 0 || MainWindow.main.IsDirty)
                     {
                         if (Function.Properties.Settings.Default.DelFirefox) DelFirefox.IsChecked = true;
                         else DelFirefox.IsChecked = false;
@@ -194,7 +194,7 @@ namespace QUALERIO
                 if (kv.Key.Name.Contains("Internet Explorer") || kv.Key.Name.Contains("Edge"))
                 {
                     DelEdge.Visibility = Visibility.Visible;
-                    if (Function.Function.TasksToExecute.Count == 0 || MainWindow.main.IsDirty)
+                    if (Function.TasksToExecute.Count == 0 || MainWindow.main.IsDirty)
                     {
                         if (Function.Properties.Settings.Default.DelEdge) DelEdge.IsChecked = true;
                         else DelEdge.IsChecked = false;
@@ -240,7 +240,7 @@ namespace QUALERIO
             {
                 if (selectedActions.Contains(childTask.Id))
                 {
-                    Function.Function.TasksToExecute.Add(childTask);
+                    Function.TasksToExecute.Add(childTask);
                 }
             }
 

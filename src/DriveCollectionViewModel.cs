@@ -1,4 +1,5 @@
 using FunctionCore;
+using QUALERIO.Function;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

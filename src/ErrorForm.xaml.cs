@@ -1,4 +1,5 @@
 using QUALERIO.NavigationAction;
+using QUALERIO.Function;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -1,4 +1,5 @@
 using QUALERIO.Services;
+using QUALERIO.Function;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.IO;

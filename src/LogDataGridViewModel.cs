@@ -1,4 +1,5 @@
 using QUALERIO.Function.Engine.Controller;
+using QUALERIO.Function;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

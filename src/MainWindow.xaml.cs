@@ -15,6 +15,7 @@ using QUALERIO.NavigationAction;
 using QUALERIO.Pages;
 using QUALERIO.Properties;
 using QUALERIO.Services;
+using Settings = QUALERIO.Function.Properties.Settings;
 
 // ReSharper disable AssignNullToNotNullAttribute
 
@@ -113,15 +114,15 @@ namespace QUALERIO
                 {
                     _mainFrame.Navigate(new MethodChooserPage());                    
                 }
-                else if (ProductName == Resources.BrowserPrivacyEdition)
+                else if (ProductName == Properties.Resources.BrowserPrivacyEdition)
                 {
                     _mainFrame.Navigate(new DelBrowserDataPage());
                 }
-                else if (ProductName == Resources.DiskEraseEdition)
+                else if (ProductName == Properties.Resources.DiskEraseEdition)
                 {
                     _mainFrame.Navigate(new DelDrivesPage());
                 }
-                else if (ProductName == Resources.FileEraseEdition)
+                else if (ProductName == Properties.Resources.FileEraseEdition)
                 {
                     _mainFrame.Navigate(new DelFilesPage());
                 }
@@ -545,9 +546,9 @@ namespace QUALERIO
             {
                 // Leaving the last, report or about page returns to the edition's own start page,
                 // as at launch.
-                if (ProductName == Resources.BrowserPrivacyEdition) _mainFrame.Navigate(new DelBrowserDataPage());
-                else if (ProductName == Resources.DiskEraseEdition) _mainFrame.Navigate(new DelDrivesPage());
-                else if (ProductName == Resources.FileEraseEdition) _mainFrame.Navigate(new DelFilesPage());
+                if (ProductName == Properties.Resources.BrowserPrivacyEdition) _mainFrame.Navigate(new DelBrowserDataPage());
+                else if (ProductName == Properties.Resources.DiskEraseEdition) _mainFrame.Navigate(new DelDrivesPage());
+                else if (ProductName == Properties.Resources.FileEraseEdition) _mainFrame.Navigate(new DelFilesPage());
                 else _mainFrame.Navigate(new StartPage());
             }
             else if (_mainFrame.Content.ToString().Contains(nameof(LastPage)) && FunctionCore.Helper.AmIPE())

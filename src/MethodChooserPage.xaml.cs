@@ -8,7 +8,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FunctionCore;
-using FunctionCore.Constants;
+using static FunctionCore.Constants;
 using QUALERIO.Function;
 using QUALERIO.Function.Task;
 using QUALERIO.Pages;
@@ -86,9 +86,9 @@ namespace QUALERIO {
             } catch (ArgumentOutOfRangeException) {
             }
 
-            if (MainWindow.ProductName == Resources.DiskEraseEdition
-                   || MainWindow.ProductName == Resources.FileEraseEdition
-                   || MainWindow.ProductName == Resources.BrowserPrivacyEdition) {
+            if (MainWindow.ProductName == Properties.Resources.DiskEraseEdition
+                   || MainWindow.ProductName == Properties.Resources.FileEraseEdition
+                   || MainWindow.ProductName == Properties.Resources.BrowserPrivacyEdition) {
                 DescTB.Text = PageStrings.DescMethods + PageStrings.DescMethods2;
             } else {
                 DescTB.Text = PageStrings.DescMethods + PageStrings.DescMethods1 + PageStrings.DescMethods2;
@@ -108,9 +108,9 @@ namespace QUALERIO {
                 }
 
             if (FunctionCore.Helper.AmIPE()
-                || MainWindow.ProductName == Resources.BrowserPrivacyEdition
-                || MainWindow.ProductName == Resources.DiskEraseEdition
-                || MainWindow.ProductName == Resources.FileEraseEdition) {
+                || MainWindow.ProductName == Properties.Resources.BrowserPrivacyEdition
+                || MainWindow.ProductName == Properties.Resources.DiskEraseEdition
+                || MainWindow.ProductName == Properties.Resources.FileEraseEdition) {
                 chkOptions.Content = PageStrings.ShutDownNoSave;
             }
 

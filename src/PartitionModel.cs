@@ -1,4 +1,5 @@
 using FunctionCore;
+using QUALERIO.Function;
 using System.Linq;
 using System.Collections.ObjectModel;
 

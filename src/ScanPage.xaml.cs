@@ -82,7 +82,7 @@ namespace QUALERIO
 
       // External and missing drives are left out, so only these partitions can be matched to
       // progress events.
-      partitions = PartitionModel.partitionCollection(includeSystemRoot: true, includeRecycleBin: true, includeExtern: false, includeMissing: false);
+      partitions = PartitionModel.partitionCollection(true, true, false, false);
 
       // otherwise, there are no further user defined files -> start analysis automatically
       if (QUALERIO.Function.TasksToExecute.Count == 0)

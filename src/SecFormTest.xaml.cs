@@ -1,5 +1,6 @@
 using QUALERIO.Controls;
 using QUALERIO.NavigationAction;
+using QUALERIO.Function;
 using System;
 using System.Text;
 using System.Windows;

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FunctionCore;
+using QUALERIO.Function;
 using QUALERIO.Controls;
 using static QUALERIO.Function.MessageChannel;
 using QUALERIO.Pages;

@@ -1,6 +1,7 @@
 using FunctionCore;
 using Microsoft.Win32;
 using QUALERIO.Controls;
+using QUALERIO.Function;
 using QUALERIO.Function.Properties;
 using QUALERIO.Function.Xml;
 using QUALERIO.NavigationAction;
@@ -21,6 +22,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using static FunctionCore.Helper;
+using static QUALERIO.Helper;
 using static FunctionCore.ServiceInterface;
 using static QUALERIO.Function.Xml.XmlReportLite;
 using Cursors = System.Windows.Input.Cursors;

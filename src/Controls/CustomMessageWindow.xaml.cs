@@ -3,12 +3,13 @@ namespace QUALERIO.Controls {
     using System.Windows;
     using System.Windows.Input;
     using QUALERIO.Services;
+    using QUALERIO.Function;
     using System.Windows.Controls;
 
     public partial class CustomMessageWindow : Window {
 
         public static CustomMessageWindow customWindow;
-        public CustomMessageWindow(string e, bool BuyNow, bool YesNoButton, bool ThreeButton) {
+        public CustomMessageWindow(string e, bool BuyNow = false, bool customYesNo = false, bool ThreeButton = false) {
             // The wait cursor stays until Window_Loaded resets it.
             Mouse.OverrideCursor = Cursors.Wait;
             InitializeComponent();
@@ -20,7 +21,7 @@ namespace QUALERIO.Controls {
                 BuyButtons.Visibility = Visibility.Visible;
                 OkButton.Visibility = Visibility.Hidden;
             }
-            if (YesNoButton) {
+            if (customYesNo) {
                 OkButton.Visibility = Visibility.Hidden;
                 YesButton.Content = Strings.Yes;
                 NoButton.Content = Strings.No;

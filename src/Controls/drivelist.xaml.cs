@@ -1,6 +1,5 @@
 using FunctionCore;
 using QUALERIO.Function;
-using QUALERIO.Function.Locales;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

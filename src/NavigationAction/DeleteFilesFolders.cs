@@ -19,7 +19,7 @@ namespace QUALERIO.NavigationAction {
 					_instance.Name = DeleteFilesFoldersTask.Instance.Name;
 					_instance.Description = DeleteFilesFoldersTask.Instance.Description;
 					// Selecting this task navigates to the file and folder deletion page.
-					_instance.NavigationControlType = typeof(QUALERIOOrganizer.View.DelFilesPage);
+					_instance.NavigationControlType = typeof(DelFilesPage);
 					_instance.EngineTask = DeleteFilesFoldersTask.Instance;
 				}
 

@@ -13,7 +13,7 @@ namespace QUALERIO.NavigationAction {
 					_instance.Name = DeleteInternetFilesTask.Instance.Name;
 					_instance.Description = DeleteInternetFilesTask.Instance.Description;
 					// Selecting this task opens the browser data deletion page.
-					_instance.NavigationControlType = typeof(QUALERIOOrganizer.View.DelBrowserDataPage);
+					_instance.NavigationControlType = typeof(DelBrowserDataPage);
 					_instance.EngineTask = DeleteInternetFilesTask.Instance;
 				}
 

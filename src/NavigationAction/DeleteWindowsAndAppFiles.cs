@@ -11,7 +11,7 @@ namespace QUALERIO.NavigationAction {
 					_instance.Name = DeleteWindowsAndAppFilesTask.Instance.Name;
 					_instance.Description = DeleteWindowsAndAppFilesTask.Instance.Description;
 					// Selecting this task opens the Windows and program data deletion page.
-					_instance.NavigationControlType = typeof(QUALERIOOrganizer.View.DelWinProgDataPage);
+					_instance.NavigationControlType = typeof(DelWinProgDataPage);
 					_instance.EngineTask = DeleteWindowsAndAppFilesTask.Instance;
 				}
 

@@ -11,7 +11,7 @@ namespace QUALERIO.NavigationAction {
 					_instance.Name = DiskEraseTask.Instance.Name;
 					_instance.Description = DiskEraseTask.Instance.Description;
 					// Selecting this task opens the drive deletion page.
-					_instance.NavigationControlType = typeof(QUALERIOOrganizer.View.DelDrivesPage);
+					_instance.NavigationControlType = typeof(DelDrivesPage);
 					_instance.EngineTask = DiskEraseTask.Instance;
 				}
 

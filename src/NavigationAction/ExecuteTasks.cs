@@ -7,7 +7,7 @@ namespace QUALERIO.NavigationAction {
 				// Only a page is set here; there is no engine task, name or description.
 				if (_instance == null) {
 					_instance = new ExecuteTasks();
-					_instance.NavigationControlType = typeof(QUALERIOOrganizer.View.MethodChooserPage);
+					_instance.NavigationControlType = typeof(MethodChooserPage);
 				}
 
 				return _instance;

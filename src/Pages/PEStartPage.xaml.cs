@@ -89,7 +89,7 @@ namespace QUALERIO.Pages
             List<String> volumePaths = new List<String>();
             // This pass collects the mounted volume paths used only for the write-speed test. It
             // skips virtual buses, optical and floppy disks, and volumes with no mnemonic name.
-            foreach (XmlFileSystemObject fsObject in PartitionModel.partitionCollection(false, !Function.Properties.Settings.Default.ShowUnpartitionedAreas))
+            foreach (XmlFileSystemObject fsObject in PartitionModel.partitionCollection(false, !Function.Properties.Settings.Default.ShowUnpartitionedAreas, false, false))
             {
                 if (fsObject.ObjectType == XmlFileSystemObjectType.TVolume) //normal volume mounted
                 {

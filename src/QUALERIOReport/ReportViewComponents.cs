@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using System.Windows.Media.Imaging;
-using QUALERIO.QUALERIOWindows;
 using QUALERIO.Function;
 using QUALERIO.Function.Xml;
 using QUALERIO.Function.Properties;

@@ -8,7 +8,6 @@ using System.Xml.Linq;
 using QUALERIO.Function;
 using QUALERIO.Function.Properties;
 using QUALERIO.Function.Xml;
-using QUALERIO.QUALERIOWindows;
 
 namespace QUALERIO.QUALERIOReport {
     public class ReportViewModel: INotifyPropertyChanged {

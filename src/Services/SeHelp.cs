@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Windows;
 using QUALERIO.Controls;
+using FunctionCore;
 using QUALERIO.Function;
 using QUALERIO.Pages;
 

@@ -1,0 +1,33 @@
+using MakerServers;
+
+namespace FunctionCore
+{
+    /// <summary>
+    /// The engine's calls that reach beyond the program: licence, updates, drives, the shell.
+    /// </summary>
+    public static partial class ManagedMethods
+    {
+        /// <summary>
+        /// Asks the licence server about this copy. The answer replaces nothing by itself; the
+        /// callers store it in Constants.RegistrationData.
+        /// </summary>
+        public static RegistrationInfo CheckForRegistration(bool askUser, bool afterRegistrationWizard, string productName)
+        {
+            ServiceInterface.WriteToLog("CheckForRegistration " + productName + (afterRegistrationWizard ? " after the registration wizard" : ""));
+            LicenceAnswer answer = LicenceServer.Check(productName, Constants.AssemblyFileVersion);
+            return new RegistrationInfo { pbCanContinue = answer.CanContinue, pbIsTrial = answer.IsTrial, lbTrialDaysLeft = answer.TrialDaysLeft };
+        }
+
+        /// <summary>
+        /// Asks the update server for a newer build (update) or version (upgrade); mode 1 is the
+        /// check in the background, mode 0 the one the user asked for. Returns false when the
+        /// server could not be asked.
+        /// </summary>
+        public static bool CheckForUpdates(int mode, bool silent, out bool updateAvailable, out bool upgradeAvailable)
+        {
+            (updateAvailable, upgradeAvailable) = UpdateServer.Query(QUALERIO.Function.Strings.ProductName, Constants.AssemblyFileVersion);
+            ServiceInterface.WriteToLog("CheckForUpdates: update " + updateAvailable + ", upgrade " + upgradeAvailable);
+            return true;
+        }
+    }
+}
