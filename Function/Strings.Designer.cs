@@ -114,6 +114,42 @@ namespace QUALERIO.Function {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} holds this program and cannot be deleted..
+        /// </summary>
+        public static string CannotDeleteProgramFolder {
+            get {
+                return ResourceManager.GetString("CannotDeleteProgramFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} belongs to the system and cannot be deleted..
+        /// </summary>
+        public static string CannotDeleteSystemObject {
+            get {
+                return ResourceManager.GetString("CannotDeleteSystemObject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deletes the chosen files and folders securely..
+        /// </summary>
+        public static string DeleteFilesFoldersTaskDescription {
+            get {
+                return ResourceManager.GetString("DeleteFilesFoldersTaskDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files and folders.
+        /// </summary>
+        public static string DeleteFilesFoldersTaskName {
+            get {
+                return ResourceManager.GetString("DeleteFilesFoldersTaskName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Question.
         /// </summary>
         public static string ExecutionAbortQuestionCaption {
@@ -267,6 +303,24 @@ namespace QUALERIO.Function {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to No path was given..
+        /// </summary>
+        public static string NoPathGiven {
+            get {
+                return ResourceManager.GetString("NoPathGiven", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not found.
+        /// </summary>
+        public static string ObjectNotFound {
+            get {
+                return ResourceManager.GetString("ObjectNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to 1 pass.
         /// </summary>
         public static string OnePass {
@@ -344,6 +398,42 @@ namespace QUALERIO.Function {
         public static string SolidEraseSupported {
             get {
                 return ResourceManager.GetString("SolidEraseSupported", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Aborted.
+        /// </summary>
+        public static string StatusAborted {
+            get {
+                return ResourceManager.GetString("StatusAborted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Canceled.
+        /// </summary>
+        public static string StatusCanceled {
+            get {
+                return ResourceManager.GetString("StatusCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completed.
+        /// </summary>
+        public static string StatusCompleted {
+            get {
+                return ResourceManager.GetString("StatusCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completed with warnings.
+        /// </summary>
+        public static string StatusCompletedWithWarnings {
+            get {
+                return ResourceManager.GetString("StatusCompletedWithWarnings", resourceCulture);
             }
         }
         

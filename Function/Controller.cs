@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using FunctionCore;
+using QUALERIO.Function.Engine;
+using QUALERIO.Function.Engine.Controller;
+using QUALERIO.Function.Properties;
+using QUALERIO.Function.Xml;
+
+namespace QUALERIO.Function
+{
+    /// <summary>
+    /// Creates the tasks and runs those marked for execution.
+    /// </summary>
+    public static class Controller
+    {
+        private static EngineRun _current;
+
+        /// <summary>
+        /// A row of the log of the running run, raised on the thread that runs it.
+        /// </summary>
+        public static event EventHandler<EngineProgressEventArgs> EngineProgressChanged;
+
+        /// <summary>
+        /// Creates every task singleton, so their names are read in the language of the start.
+        /// </summary>
+        public static void InitAllTasks()
+        {
+            foreach (Type type in typeof(Controller).Assembly.GetTypes().Where(t => typeof(BaseTask).IsAssignableFrom(t) && !t.IsAbstract))
+            {
+                type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
+            }
+        }
+
+        /// <summary>
+        /// Runs the tasks marked for execution with the method, one log row per object, and writes
+        /// the report into the reports folder. Returns the report's path.
+        /// </summary>
+        public static string ExecuteTasks(NativeMethods.ESafeEraseMethode method, bool analyseOnly)
+        {
+            List<BaseTask> tasks = TasksToExecute.MarkedForExecution.ToList();
+            var run = new EngineRun(method, analyseOnly, tasks.Sum(task => task.PredefinedAndUserTargetObjects.Count),
+                progress => EngineProgressChanged?.Invoke(null, new EngineProgressEventArgs(progress)));
+            _current = run;
+            DateTime start = DateTime.Now;
+            ServiceInterface.WriteToEngineLog("Run of " + string.Join(", ", tasks) + " with " + method);
+            XmlReportStatus status;
+            try
+            {
+                foreach (BaseTask task in tasks.TakeWhile(task => !run.Cancelled))
+                {
+                    run.EntriesOf(task);
+                    task.Execute(run);
+                }
+                status = run.Cancelled ? XmlReportStatus.Canceled : run.ErrorCount > 0 ? XmlReportStatus.CompletedWithWarnings : XmlReportStatus.Completed;
+            }
+            catch (Exception ex)
+            {
+                Helper.LogException(ex);
+                run.Progress(null, ex.Message, false, true);
+                status = XmlReportStatus.Aborted;
+            }
+            finally
+            {
+                _current = null;
+            }
+            var report = new XmlReport
+            {
+                ProductVersion = Strings.ProductName + " " + Constants.AssemblyFileVersion,
+                ComputerName = Environment.MachineName,
+                Username = Environment.UserName,
+                DeleteMethod = new Constants.TMethod(method).ToString(),
+                StartTime = start,
+                EndTime = DateTime.Now,
+                Status = status,
+                StatusString = Strings.ResourceManager.GetString("Status" + status, Strings.Culture),
+                IsClean = TasksToExecute.IsAutomaticCreatedCollection,
+                XmlReportTask = tasks.Select(task => new XmlReportTask { Name = ReportName(task), XmlReportDeletedObject = run.EntriesOf(task).ToArray() }).ToArray()
+            };
+            return report.Save(Settings.Default.ReportsFolder);
+        }
+
+        /// <summary>
+        /// Asks the running run to stop after the piece it writes.
+        /// </summary>
+        public static void Stop() => _current?.Cancel();
+
+        /// <summary>
+        /// A task's name in a report; a program's data names the program too.
+        /// </summary>
+        internal static string ReportName(BaseTask task) => string.IsNullOrEmpty(task.ProgramName) ? task.Name : task.ProgramName + ": " + task.Name;
+    }
+}

@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FunctionCore;
+using Microsoft.Win32;
+using QUALERIO.Function.Engine.Commands;
+using QUALERIO.Function.Engine.Controller;
+using QUALERIO.Function.Xml;
+
+namespace QUALERIO.Function.Engine
+{
+    /// <summary>
+    /// One run of the marked tasks: the method, the cancel request, the errors, the log rows and
+    /// the report entries of each task.
+    /// </summary>
+    internal sealed class EngineRun
+    {
+        private readonly Dictionary<BaseTask, List<XmlReportDeletedObject>> _entries = new Dictionary<BaseTask, List<XmlReportDeletedObject>>();
+        private readonly Action<EngineProgressEventArgs.EngineProgress> _progress;
+        private readonly int _objectCount;
+        private int _objectsDone;
+        private volatile bool _cancelled;
+
+        internal EngineRun(NativeMethods.ESafeEraseMethode method, bool analyseOnly, int objectCount, Action<EngineProgressEventArgs.EngineProgress> progress)
+        {
+            Method = method;
+            Passes = ErasePasses.For(method);
+            AnalyseOnly = analyseOnly;
+            _objectCount = Math.Max(objectCount, 1);
+            _progress = progress;
+        }
+
+        internal NativeMethods.ESafeEraseMethode Method { get; }
+
+        internal IReadOnlyList<byte[]> Passes { get; }
+
+        /// <summary>
+        /// True when the run only lists what it would erase.
+        /// </summary>
+        internal bool AnalyseOnly { get; }
+
+        internal int ErrorCount { get; private set; }
+
+        internal bool Cancelled => _cancelled;
+
+        internal void Cancel() => _cancelled = true;
+
+        internal List<XmlReportDeletedObject> EntriesOf(BaseTask task)
+        {
+            if (!_entries.TryGetValue(task, out List<XmlReportDeletedObject> entries))
+            {
+                entries = new List<XmlReportDeletedObject>();
+                _entries[task] = entries;
+            }
+            return entries;
+        }
+
+        /// <summary>
+        /// One object is done: an entry of the report and a row of the log.
+        /// </summary>
+        internal void Report(BaseTask task, string objectName, bool ok, string message)
+        {
+            EntriesOf(task).Add(new XmlReportDeletedObject { ObjectName = objectName, AdditionalMessage = message });
+            if (!ok)
+            {
+                ErrorCount++;
+            }
+            ServiceInterface.WriteToEngineLog(task.Name + ": " + objectName + ": " + message);
+            Progress(task, objectName + ": " + message, ok, true);
+        }
+
+        /// <summary>
+        /// A row of the log. newRow is false for a step of a long object, which a later row ends.
+        /// </summary>
+        internal void Progress(BaseTask task, string message, bool ok, bool newRow)
+        {
+            _progress?.Invoke(new EngineProgressEventArgs.EngineProgress
+            {
+                DataGridLogMessage = message,
+                DataGridNextRowIsNewRow = newRow,
+                ErrorCount = ErrorCount,
+                Result = ok,
+                Task = task,
+                ProgressInPercent = Math.Min(100, _objectsDone * 100 / _objectCount)
+            });
+        }
+
+        /// <summary>
+        /// Erases one target of a task: a file or every file a pattern matches, a folder with all it
+        /// holds, a registry key.
+        /// </summary>
+        internal void EraseObject(BaseTask task, XmlFileSystemObject target)
+        {
+            try
+            {
+                switch (target.ObjectType)
+                {
+                    case XmlFileSystemObjectType.File:
+                    case XmlFileSystemObjectType.Directory:
+                        List<string> paths = target.Expand().ToList();
+                        if (paths.Count == 0)
+                        {
+                            Report(task, target.LocalPath, false, Strings.ObjectNotFound);
+                        }
+                        foreach (string path in paths.TakeWhile(path => !Cancelled))
+                        {
+                            if (Directory.Exists(path) && !File.GetAttributes(path).HasFlag(FileAttributes.ReparsePoint))
+                            {
+                                EraseFolder(task, path, target.OnlyContent);
+                            }
+                            else
+                            {
+                                EraseFileReported(task, path);
+                            }
+                        }
+                        break;
+                    case XmlFileSystemObjectType.Registry:
+                        DeleteRegistryKey(task, target);
+                        break;
+                    default:
+                        Report(task, target.ObjectPath, false, Strings.ObjectNotFound);
+                        break;
+                }
+            }
+            finally
+            {
+                _objectsDone++;
+            }
+        }
+
+        private void EraseFileReported(BaseTask task, string path)
+        {
+            try
+            {
+                if (File.GetAttributes(path).HasFlag(FileAttributes.ReparsePoint))
+                {
+                    // A link is removed; what it points to is not the user's choice.
+                    File.Delete(path);
+                    Report(task, path, true, Strings.Successful);
+                }
+                else if (EraseFile.Erase(path, Passes, () => Cancelled))
+                {
+                    Report(task, path, true, Strings.SecurelyDeleted);
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                Report(task, path, false, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Erases every file below the folder, then removes its folders, and the folder itself
+        /// unless only its content is to go.
+        /// </summary>
+        private void EraseFolder(BaseTask task, string folder, bool keepFolder)
+        {
+            try
+            {
+                foreach (string entry in Directory.GetFileSystemEntries(folder))
+                {
+                    if (Cancelled)
+                    {
+                        return;
+                    }
+                    if (Directory.Exists(entry) && !File.GetAttributes(entry).HasFlag(FileAttributes.ReparsePoint))
+                    {
+                        EraseFolder(task, entry, false);
+                    }
+                    else if (Directory.Exists(entry))
+                    {
+                        Directory.Delete(entry);
+                    }
+                    else
+                    {
+                        EraseFileReported(task, entry);
+                    }
+                }
+                if (!keepFolder && !Cancelled)
+                {
+                    EraseFile.RemoveFolder(folder);
+                    Report(task, folder, true, Strings.SecurelyDeleted);
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                Report(task, folder, false, ex.Message);
+            }
+        }
+
+        private void DeleteRegistryKey(BaseTask task, XmlFileSystemObject target)
+        {
+            string path = target.ObjectPath.TrimEnd('\\');
+            using (RegistryKey key = RegistryPath.Open(path, true))
+            {
+                if (key == null)
+                {
+                    Report(task, target.ObjectPath, false, Strings.ObjectNotFound);
+                    return;
+                }
+                if (target.OnlyContent)
+                {
+                    key.GetValueNames().ToList().ForEach(name => key.DeleteValue(name));
+                    key.GetSubKeyNames().ToList().ForEach(name => key.DeleteSubKeyTree(name));
+                }
+            }
+            if (!target.OnlyContent)
+            {
+                int split = path.LastIndexOf('\\');
+                using (RegistryKey parent = RegistryPath.Open(path.Substring(0, split), true))
+                {
+                    parent.DeleteSubKeyTree(path.Substring(split + 1));
+                }
+            }
+            Report(task, target.ObjectPath, true, Strings.Successful);
+        }
+    }
+}
