@@ -105,6 +105,69 @@ namespace QUALERIO.Function {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Bookmarks.
+        /// </summary>
+        public static string BrowserBookmarks {
+            get {
+                return ResourceManager.GetString("BrowserBookmarks", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cache.
+        /// </summary>
+        public static string BrowserCache {
+            get {
+                return ResourceManager.GetString("BrowserCache", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cookies.
+        /// </summary>
+        public static string BrowserCookies {
+            get {
+                return ResourceManager.GetString("BrowserCookies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download history.
+        /// </summary>
+        public static string BrowserDownloads {
+            get {
+                return ResourceManager.GetString("BrowserDownloads", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to History.
+        /// </summary>
+        public static string BrowserHistory {
+            get {
+                return ResourceManager.GetString("BrowserHistory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to History (Internet Explorer).
+        /// </summary>
+        public static string BrowserHistoryInternetExplorer {
+            get {
+                return ResourceManager.GetString("BrowserHistoryInternetExplorer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Passwords.
+        /// </summary>
+        public static string BrowserPasswords {
+            get {
+                return ResourceManager.GetString("BrowserPasswords", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to https://go.qualerio.example/?id={0}.
         /// </summary>
         public static string BuyNowLink {
@@ -146,6 +209,24 @@ namespace QUALERIO.Function {
         public static string DeleteFilesFoldersTaskName {
             get {
                 return ResourceManager.GetString("DeleteFilesFoldersTaskName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Deletes the history, cookies, cache, passwords and bookma....
+        /// </summary>
+        public static string DeleteInternetFilesTaskDescription {
+            get {
+                return ResourceManager.GetString("DeleteInternetFilesTaskDescription", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Browser data.
+        /// </summary>
+        public static string DeleteInternetFilesTaskName {
+            get {
+                return ResourceManager.GetString("DeleteInternetFilesTaskName", resourceCulture);
             }
         }
         

@@ -26,7 +26,9 @@ namespace FunctionCore
 
         public string Description { get; }
 
-        public List<BaseTask> ChildTasks { get; } = new List<BaseTask>();
+        private readonly List<BaseTask> _childTasks = new List<BaseTask>();
+
+        public virtual List<BaseTask> ChildTasks => _childTasks;
 
         public BaseTask Parent { get; private set; }
 
@@ -85,7 +87,7 @@ namespace FunctionCore
         protected void AddChildTask(BaseTask child)
         {
             child.Parent = this;
-            ChildTasks.Add(child);
+            _childTasks.Add(child);
         }
 
         /// <summary>
