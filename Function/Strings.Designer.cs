@@ -50,540 +50,420 @@ namespace QUALERIO.Function {
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to The background service of the program is restarted to cha....
-        /// </summary>
         public static string ActivateLogging_Message {
             get {
                 return ResourceManager.GetString("ActivateLogging_Message", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Analysis.
-        /// </summary>
         public static string Analyse {
             get {
                 return ResourceManager.GetString("Analyse", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Your selection has not been carried out yet and will be l....
-        /// </summary>
         public static string ApplyChangesWithoutDeletionListQuestion {
             get {
                 return ResourceManager.GetString("ApplyChangesWithoutDeletionListQuestion", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Are you sure?.
-        /// </summary>
         public static string AreYouSureQuestion {
             get {
                 return ResourceManager.GetString("AreYouSureQuestion", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to You chose a system or boot drive. It can only be erased w....
-        /// </summary>
         public static string BootDriveForEraseSelectedWarning {
             get {
                 return ResourceManager.GetString("BootDriveForEraseSelectedWarning", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to System drive selected.
-        /// </summary>
         public static string BootDriveForEraseSelectedWarningCaption {
             get {
                 return ResourceManager.GetString("BootDriveForEraseSelectedWarningCaption", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Bookmarks.
-        /// </summary>
         public static string BrowserBookmarks {
             get {
                 return ResourceManager.GetString("BrowserBookmarks", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Cache.
-        /// </summary>
         public static string BrowserCache {
             get {
                 return ResourceManager.GetString("BrowserCache", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Cookies.
-        /// </summary>
         public static string BrowserCookies {
             get {
                 return ResourceManager.GetString("BrowserCookies", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Download history.
-        /// </summary>
         public static string BrowserDownloads {
             get {
                 return ResourceManager.GetString("BrowserDownloads", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to History.
-        /// </summary>
         public static string BrowserHistory {
             get {
                 return ResourceManager.GetString("BrowserHistory", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to History (Internet Explorer).
-        /// </summary>
         public static string BrowserHistoryInternetExplorer {
             get {
                 return ResourceManager.GetString("BrowserHistoryInternetExplorer", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Passwords.
-        /// </summary>
         public static string BrowserPasswords {
             get {
                 return ResourceManager.GetString("BrowserPasswords", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to https://go.qualerio.example/?id={0}.
-        /// </summary>
         public static string BuyNowLink {
             get {
                 return ResourceManager.GetString("BuyNowLink", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to {0} holds this program and cannot be deleted..
-        /// </summary>
         public static string CannotDeleteProgramFolder {
             get {
                 return ResourceManager.GetString("CannotDeleteProgramFolder", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to {0} belongs to the system and cannot be deleted..
-        /// </summary>
         public static string CannotDeleteSystemObject {
             get {
                 return ResourceManager.GetString("CannotDeleteSystemObject", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Deletes the chosen files and folders securely..
-        /// </summary>
+        public static string DeleteAdobeFlashTaskName {
+            get {
+                return ResourceManager.GetString("DeleteAdobeFlashTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DeleteCheckDiskFilesTaskName {
+            get {
+                return ResourceManager.GetString("DeleteCheckDiskFilesTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DeleteDumpsTaskName {
+            get {
+                return ResourceManager.GetString("DeleteDumpsTaskName", resourceCulture);
+            }
+        }
+        
         public static string DeleteFilesFoldersTaskDescription {
             get {
                 return ResourceManager.GetString("DeleteFilesFoldersTaskDescription", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Files and folders.
-        /// </summary>
         public static string DeleteFilesFoldersTaskName {
             get {
                 return ResourceManager.GetString("DeleteFilesFoldersTaskName", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Deletes the history, cookies, cache, passwords and bookma....
-        /// </summary>
+        public static string DeleteFTPAccountsTaskName {
+            get {
+                return ResourceManager.GetString("DeleteFTPAccountsTaskName", resourceCulture);
+            }
+        }
+        
         public static string DeleteInternetFilesTaskDescription {
             get {
                 return ResourceManager.GetString("DeleteInternetFilesTaskDescription", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Browser data.
-        /// </summary>
         public static string DeleteInternetFilesTaskName {
             get {
                 return ResourceManager.GetString("DeleteInternetFilesTaskName", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Question.
-        /// </summary>
+        public static string DeleteLastOpenedFilesTaskName {
+            get {
+                return ResourceManager.GetString("DeleteLastOpenedFilesTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DeletePicturePreviewCacheTaskName {
+            get {
+                return ResourceManager.GetString("DeletePicturePreviewCacheTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DeleteRecyclerTaskName {
+            get {
+                return ResourceManager.GetString("DeleteRecyclerTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DeleteTempWindowsFilesTaskName {
+            get {
+                return ResourceManager.GetString("DeleteTempWindowsFilesTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DeleteWindowsAndAppFilesTaskDescription {
+            get {
+                return ResourceManager.GetString("DeleteWindowsAndAppFilesTaskDescription", resourceCulture);
+            }
+        }
+        
+        public static string DeleteWindowsAndAppFilesTaskName {
+            get {
+                return ResourceManager.GetString("DeleteWindowsAndAppFilesTaskName", resourceCulture);
+            }
+        }
+        
         public static string ExecutionAbortQuestionCaption {
             get {
                 return ResourceManager.GetString("ExecutionAbortQuestionCaption", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to File.
-        /// </summary>
         public static string File {
             get {
                 return ResourceManager.GetString("File", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Folder.
-        /// </summary>
         public static string Folder {
             get {
                 return ResourceManager.GetString("Folder", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Free space erased.
-        /// </summary>
         public static string FreeSpaceErased {
             get {
                 return ResourceManager.GetString("FreeSpaceErased", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to While the free space of the system volume is wiped, Windo....
-        /// </summary>
         public static string FreeSpaceWipingWarningVista {
             get {
                 return ResourceManager.GetString("FreeSpaceWipingWarningVista", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to US DoD 5220.22-M ECE.
-        /// </summary>
         public static string MethodDoD251Ext {
             get {
                 return ResourceManager.GetString("MethodDoD251Ext", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to US DoD 5220.22-M.
-        /// </summary>
         public static string MethodDod522022M {
             get {
                 return ResourceManager.GetString("MethodDod522022M", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to US DoD 5220.22-M, short.
-        /// </summary>
         public static string MethodDoDShort {
             get {
                 return ResourceManager.GetString("MethodDoDShort", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to German BSI VSITR.
-        /// </summary>
         public static string MethodGermanBSI {
             get {
                 return ResourceManager.GetString("MethodGermanBSI", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Peter Gutmann.
-        /// </summary>
         public static string MethodGutmann {
             get {
                 return ResourceManager.GetString("MethodGutmann", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Random data, high security.
-        /// </summary>
         public static string MethodHighSecRandomPattern {
             get {
                 return ResourceManager.GetString("MethodHighSecRandomPattern", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to British HMG IS5, enhanced.
-        /// </summary>
         public static string MethodHMGST4 {
             get {
                 return ResourceManager.GetString("MethodHMGST4", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Random data, medium security.
-        /// </summary>
         public static string MethodMediumSecRandomPattern {
             get {
                 return ResourceManager.GetString("MethodMediumSecRandomPattern", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Pseudorandom data.
-        /// </summary>
         public static string MethodPseudorandom {
             get {
                 return ResourceManager.GetString("MethodPseudorandom", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Bruce Schneier.
-        /// </summary>
         public static string MethodSchneierRandomPattern {
             get {
                 return ResourceManager.GetString("MethodSchneierRandomPattern", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Random data, standard.
-        /// </summary>
         public static string MethodStandardRandomPattern {
             get {
                 return ResourceManager.GetString("MethodStandardRandomPattern", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to No.
-        /// </summary>
         public static string No {
             get {
                 return ResourceManager.GetString("No", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to No path was given..
-        /// </summary>
         public static string NoPathGiven {
             get {
                 return ResourceManager.GetString("NoPathGiven", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Not found.
-        /// </summary>
         public static string ObjectNotFound {
             get {
                 return ResourceManager.GetString("ObjectNotFound", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to 1 pass.
-        /// </summary>
         public static string OnePass {
             get {
                 return ResourceManager.GetString("OnePass", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to {0} passes.
-        /// </summary>
         public static string Passes {
             get {
                 return ResourceManager.GetString("Passes", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to {0} is running. Its data can only be deleted completely w....
-        /// </summary>
         public static string ProcessIsRunningWarning {
             get {
                 return ResourceManager.GetString("ProcessIsRunningWarning", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to QUALERIO.
-        /// </summary>
         public static string ProductName {
             get {
                 return ResourceManager.GetString("ProductName", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to No valid licence was found. The program will be exited..
-        /// </summary>
         public static string ProgrammWillBeExited {
             get {
                 return ResourceManager.GetString("ProgrammWillBeExited", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to This volume holds system or boot regions and cannot be er....
-        /// </summary>
         public static string RegionsWithBootOrSystemExistWarning {
             get {
                 return ResourceManager.GetString("RegionsWithBootOrSystemExistWarning", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to The report could not be deleted..
-        /// </summary>
         public static string ReportCouldnotBeDeleted {
             get {
                 return ResourceManager.GetString("ReportCouldnotBeDeleted", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Securely deleted.
-        /// </summary>
         public static string SecurelyDeleted {
             get {
                 return ResourceManager.GetString("SecurelyDeleted", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to This drive is a solid-state drive. It is erased with the ....
-        /// </summary>
         public static string SolidEraseSupported {
             get {
                 return ResourceManager.GetString("SolidEraseSupported", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Aborted.
-        /// </summary>
         public static string StatusAborted {
             get {
                 return ResourceManager.GetString("StatusAborted", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Canceled.
-        /// </summary>
         public static string StatusCanceled {
             get {
                 return ResourceManager.GetString("StatusCanceled", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Completed.
-        /// </summary>
         public static string StatusCompleted {
             get {
                 return ResourceManager.GetString("StatusCompleted", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Completed with warnings.
-        /// </summary>
         public static string StatusCompletedWithWarnings {
             get {
                 return ResourceManager.GetString("StatusCompletedWithWarnings", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Successful.
-        /// </summary>
         public static string Successful {
             get {
                 return ResourceManager.GetString("Successful", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to System region.
-        /// </summary>
         public static string SystemRegion {
             get {
                 return ResourceManager.GetString("SystemRegion", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Too many errors: further errors are not listed..
-        /// </summary>
         public static string TooManyErrors {
             get {
                 return ResourceManager.GetString("TooManyErrors", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Total erase.
-        /// </summary>
         public static string TotalEraseTaskName {
             get {
                 return ResourceManager.GetString("TotalEraseTaskName", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to The trial period has ended. The program will be exited..
-        /// </summary>
         public static string TrailEndProgrammWillBeExited {
             get {
                 return ResourceManager.GetString("TrailEndProgrammWillBeExited", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to This partition cannot be erased..
-        /// </summary>
         public static string UnerasablePartitionWarning {
             get {
                 return ResourceManager.GetString("UnerasablePartitionWarning", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to The check for updates failed..
-        /// </summary>
         public static string UpdateFailed {
             get {
                 return ResourceManager.GetString("UpdateFailed", resourceCulture);
             }
         }
         
-        /// <summary>
-        ///   Looks up a localized string similar to Yes.
-        /// </summary>
         public static string Yes {
             get {
                 return ResourceManager.GetString("Yes", resourceCulture);

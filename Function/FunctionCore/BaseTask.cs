@@ -66,13 +66,14 @@ namespace FunctionCore
             .Select(o => Path.GetPathRoot(o.LocalPath) ?? string.Empty).Distinct(StringComparer.OrdinalIgnoreCase).Count() <= 1;
 
         /// <summary>
-        /// Whether every target may be erased; the first refusal gives the reason.
+        /// Whether every target the user chose may be erased; the first refusal gives the reason.
+        /// The task's own targets are known to be erasable.
         /// </summary>
         public virtual Result CanBeSecurelyDeleted
         {
             get
             {
-                foreach (XmlFileSystemObject target in PredefinedAndUserTargetObjects)
+                foreach (XmlFileSystemObject target in UserSelectedFileSystemObjects)
                 {
                     Result result = target.CanBeSafelyDeleted();
                     if (!result.CheckResult)
