@@ -242,6 +242,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string FileRecordsFilled {
+            get {
+                return ResourceManager.GetString("FileRecordsFilled", resourceCulture);
+            }
+        }
+        
         public static string Folder {
             get {
                 return ResourceManager.GetString("Folder", resourceCulture);
@@ -254,9 +260,39 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string FreeSpaceFilled {
+            get {
+                return ResourceManager.GetString("FreeSpaceFilled", resourceCulture);
+            }
+        }
+        
+        public static string FreeSpacePass {
+            get {
+                return ResourceManager.GetString("FreeSpacePass", resourceCulture);
+            }
+        }
+        
+        public static string FreeSpaceWipingTaskDescription {
+            get {
+                return ResourceManager.GetString("FreeSpaceWipingTaskDescription", resourceCulture);
+            }
+        }
+        
+        public static string FreeSpaceWipingTaskName {
+            get {
+                return ResourceManager.GetString("FreeSpaceWipingTaskName", resourceCulture);
+            }
+        }
+        
         public static string FreeSpaceWipingWarningVista {
             get {
                 return ResourceManager.GetString("FreeSpaceWipingWarningVista", resourceCulture);
+            }
+        }
+        
+        public static string IgnoreVolumeLock {
+            get {
+                return ResourceManager.GetString("IgnoreVolumeLock", resourceCulture);
             }
         }
         
@@ -458,9 +494,33 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string UnlockVolume {
+            get {
+                return ResourceManager.GetString("UnlockVolume", resourceCulture);
+            }
+        }
+        
+        public static string UnlockVolumeCaption {
+            get {
+                return ResourceManager.GetString("UnlockVolumeCaption", resourceCulture);
+            }
+        }
+        
+        public static string UnlockVolumeQuestion {
+            get {
+                return ResourceManager.GetString("UnlockVolumeQuestion", resourceCulture);
+            }
+        }
+        
         public static string UpdateFailed {
             get {
                 return ResourceManager.GetString("UpdateFailed", resourceCulture);
+            }
+        }
+        
+        public static string VolumeNotMounted {
+            get {
+                return ResourceManager.GetString("VolumeNotMounted", resourceCulture);
             }
         }
         

@@ -71,6 +71,17 @@ namespace QUALERIO.Function.Engine
         }
 
         /// <summary>
+        /// An error that is no object of the report, e.g. a file whose cluster tip could not be
+        /// written: a row of the log.
+        /// </summary>
+        internal void Fail(BaseTask task, string message)
+        {
+            ErrorCount++;
+            ServiceInterface.WriteToEngineLog(task.Name + ": " + message);
+            Progress(task, message, false, true);
+        }
+
+        /// <summary>
         /// A row of the log. newRow is false for a step of a long object, which a later row ends.
         /// </summary>
         internal void Progress(BaseTask task, string message, bool ok, bool newRow)
