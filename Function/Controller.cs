@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using FunctionCore;
 using QUALERIO.Function.Engine;
+using QUALERIO.Function.Engine.Commands;
 using QUALERIO.Function.Engine.Controller;
 using QUALERIO.Function.Properties;
 using QUALERIO.Function.Xml;
@@ -35,7 +36,8 @@ namespace QUALERIO.Function
 
         /// <summary>
         /// Runs the tasks marked for execution with the method, one log row per object, and writes
-        /// the report into the reports folder. Returns the report's path.
+        /// the report into the reports folder. Returns the report's path, or null when no report
+        /// was written.
         /// </summary>
         public static string ExecuteTasks(NativeMethods.ESafeEraseMethode method, bool analyseOnly)
         {
@@ -78,7 +80,10 @@ namespace QUALERIO.Function
                 IsClean = TasksToExecute.IsAutomaticCreatedCollection,
                 XmlReportTask = tasks.Select(task => new XmlReportTask { Name = ReportName(task), XmlReportDeletedObject = run.EntriesOf(task).ToArray() }).ToArray()
             };
-            return report.Save(Settings.Default.ReportsFolder);
+            // The report of a total erase goes to a drive that was not erased, if it is wanted.
+            string folder = !Settings.Default.TotalErase ? Settings.Default.ReportsFolder
+                : tasks.All(task => task.SaveTotalEraseReport) ? EraseDisk.FolderOutside(tasks) : null;
+            return folder == null ? null : report.Save(folder);
         }
 
         /// <summary>

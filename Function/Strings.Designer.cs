@@ -230,6 +230,24 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string DiskEraseTaskDescription {
+            get {
+                return ResourceManager.GetString("DiskEraseTaskDescription", resourceCulture);
+            }
+        }
+        
+        public static string DiskEraseTaskName {
+            get {
+                return ResourceManager.GetString("DiskEraseTaskName", resourceCulture);
+            }
+        }
+        
+        public static string DiskPassDone {
+            get {
+                return ResourceManager.GetString("DiskPassDone", resourceCulture);
+            }
+        }
+        
         public static string ExecutionAbortQuestionCaption {
             get {
                 return ResourceManager.GetString("ExecutionAbortQuestionCaption", resourceCulture);
@@ -473,6 +491,12 @@ namespace QUALERIO.Function {
         public static string TooManyErrors {
             get {
                 return ResourceManager.GetString("TooManyErrors", resourceCulture);
+            }
+        }
+        
+        public static string TotalEraseTaskDescription {
+            get {
+                return ResourceManager.GetString("TotalEraseTaskDescription", resourceCulture);
             }
         }
         

@@ -1,0 +1,108 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FunctionCore;
+using Microsoft.Win32.SafeHandles;
+
+namespace QUALERIO.Function.Engine.Commands
+{
+    /// <summary>
+    /// Overwrites disks, partitions and volumes through their device paths, from the first to the
+    /// last byte.
+    /// </summary>
+    public static class EraseDisk
+    {
+        /// <summary>
+        /// Remembers the answer to the question whether a volume is unlocked.
+        /// </summary>
+        public static void SetCbLockVolume(bool value) => VolumeAccess.RememberDecision = value;
+
+        /// <summary>
+        /// Erases every target of a disk-erase task, one report entry for each.
+        /// </summary>
+        internal static void EraseAll(EngineRun run, BaseTask task)
+        {
+            foreach (XmlFileSystemObject target in task.PredefinedAndUserTargetObjects.TakeWhile(_ => !run.Cancelled))
+            {
+                try
+                {
+                    Erase(run, task, target);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    run.Report(task, Name(target), false, ex.Message);
+                }
+            }
+        }
+
+        private static string Name(XmlFileSystemObject target) =>
+            target.ObjectName.Length > 0 ? target.ObjectName : target.ObjectPath + (target.Offset > 0 ? " +" + target.Offset : string.Empty);
+
+        private static void Erase(EngineRun run, BaseTask task, XmlFileSystemObject target)
+        {
+            string name = Name(target);
+            List<SafeFileHandle> locks = LockVolumes(target);
+            try
+            {
+                using (Stream device = Open(target.LocalPath))
+                {
+                    long length = target.Size > 0 ? target.Size : device.Length - target.Offset;
+                    if (EraseFile.Overwrite(device, target.Offset, length, run.Passes, () => run.Cancelled,
+                        pass => run.Progress(task, string.Format(Strings.DiskPassDone, name, pass, run.Passes.Count), true, false)))
+                    {
+                        run.Report(task, name, true, Strings.SecurelyDeleted);
+                    }
+                }
+            }
+            finally
+            {
+                locks.ForEach(handle => handle.Dispose());
+            }
+        }
+
+        private static Stream Open(string path) => OperatingSystem.IsWindows() && path.StartsWith(@"\\.\", StringComparison.Ordinal)
+            ? new FileStream(VolumeAccess.OpenDevice(path), FileAccess.ReadWrite, 0)
+            : new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None, 1, FileOptions.WriteThrough);
+
+        /// <summary>
+        /// Windows writes no sector of a mounted volume: every volume on the target is locked for
+        /// the erase, and unlocked from the programs that hold it if the user wants that.
+        /// </summary>
+        private static List<SafeFileHandle> LockVolumes(XmlFileSystemObject target)
+        {
+            var handles = new List<SafeFileHandle>();
+            if (!OperatingSystem.IsWindows() || !target.ObjectPath.StartsWith(@"\\.\", StringComparison.Ordinal))
+            {
+                return handles;
+            }
+            IEnumerable<string> roots = target.ObjectType == XmlFileSystemObjectType.Drive
+                ? ManagedMethods.GetDrivesAndRegions(false, true, false, false).Where(o => o.DiskId == target.DiskId).Select(o => o.ObjectMnemonicName)
+                : new[] { target.ObjectMnemonicName };
+            foreach (string root in roots.Where(root => root.Length > 0))
+            {
+                SafeFileHandle volume = VolumeAccess.OpenDevice(@"\\.\" + root.TrimEnd('\\'));
+                if (!VolumeAccess.Control(volume, VolumeAccess.FsctlLockVolume) && VolumeAccess.UnlockWanted(root))
+                {
+                    VolumeAccess.Control(volume, VolumeAccess.FsctlDismountVolume);
+                    VolumeAccess.Control(volume, VolumeAccess.FsctlLockVolume);
+                }
+                handles.Add(volume);
+            }
+            return handles;
+        }
+
+        /// <summary>
+        /// For the report of a total erase: a folder on a volume of a disk that is not erased, a
+        /// removable one first; null where there is none.
+        /// </summary>
+        internal static string FolderOutside(IEnumerable<BaseTask> tasks)
+        {
+            var erased = tasks.SelectMany(task => task.PredefinedAndUserTargetObjects).Where(o => o.IsDevice).Select(o => o.DiskId).ToHashSet();
+            string root = ManagedMethods.GetDrivesAndRegions(false, true, false, false)
+                .Where(o => o.ObjectType == XmlFileSystemObjectType.Partition && o.ObjectMnemonicName.Length > 0 && !erased.Contains(o.DiskId))
+                .OrderBy(o => o.BusType == XmlBusType.USB ? 0 : 1).Select(o => o.ObjectMnemonicName).FirstOrDefault();
+            return root == null ? null : Path.Combine(root, "QUALERIO Reports");
+        }
+    }
+}
