@@ -62,6 +62,24 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string AnalysisCancelled {
+            get {
+                return ResourceManager.GetString("AnalysisCancelled", resourceCulture);
+            }
+        }
+        
+        public static string AnalysisFound {
+            get {
+                return ResourceManager.GetString("AnalysisFound", resourceCulture);
+            }
+        }
+        
+        public static string AnalysisFoundNothing {
+            get {
+                return ResourceManager.GetString("AnalysisFoundNothing", resourceCulture);
+            }
+        }
+        
         public static string ApplyChangesWithoutDeletionListQuestion {
             get {
                 return ResourceManager.GetString("ApplyChangesWithoutDeletionListQuestion", resourceCulture);
@@ -533,6 +551,12 @@ namespace QUALERIO.Function {
         public static string UnlockVolumeQuestion {
             get {
                 return ResourceManager.GetString("UnlockVolumeQuestion", resourceCulture);
+            }
+        }
+        
+        public static string UnsafeDeletedFilesIn {
+            get {
+                return ResourceManager.GetString("UnsafeDeletedFilesIn", resourceCulture);
             }
         }
         
