@@ -230,6 +230,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string DeleteReportsTaskName {
+            get {
+                return ResourceManager.GetString("DeleteReportsTaskName", resourceCulture);
+            }
+        }
+        
         public static string DeleteTempWindowsFilesTaskName {
             get {
                 return ResourceManager.GetString("DeleteTempWindowsFilesTaskName", resourceCulture);

@@ -66,6 +66,11 @@ namespace FunctionCore
         /// </summary>
         public static bool IsStartedAsAdministrator => Environment.IsPrivilegedProcess;
 
+        /// <summary>
+        /// A path as this system writes it; the pages join paths with "\".
+        /// </summary>
+        internal static string ToLocalPath(string path) => Path.DirectorySeparatorChar == '/' && path != null ? path.Replace('\\', '/') : path;
+
         public static void LogException(Exception ex)
         {
             ServiceInterface.WriteToLog("Exception: " + ex);
