@@ -163,7 +163,7 @@ namespace QUALERIO.Function
                 {
                     // With Max10000Files one object more than the limit shows that the list is cut.
                     IEnumerable<string> all = task.PredefinedAndUserTargetObjects.SelectMany(target => target.ContainedObjects());
-                    objects = (Settings.Default.Max10000Files ? all.Take(MaxListedObjects + 1) : all).ToArray();
+                    objects = (Settings.Default.Max10000Files ? all.Take(MaxListedObjects + 1) : all).Select(XmlReportHeader.ObjectName).ToArray();
                 }
                 else
                 {
@@ -189,15 +189,8 @@ namespace QUALERIO.Function
                 }
             }
             bool cancelled = _cancel;
-            var report = new XmlAnalyserReport
-            {
-                ProductVersion = Strings.ProductName + " " + Constants.AssemblyFileVersion,
-                ComputerName = Environment.MachineName,
-                Username = Environment.UserName,
-                StartTime = start,
-                EndTime = DateTime.Now,
-                XmlAnalyserReportTask = found.ToArray()
-            };
+            var report = new XmlAnalyserReport { XmlAnalyserReportTask = found.ToArray() };
+            report.Describe(start);
             int count = found.Sum(task => task.XMLAnalyserReportObject.Length);
             report.StatusString = cancelled ? Strings.AnalysisCancelled : count == 0 ? Strings.AnalysisFoundNothing : string.Format(Strings.AnalysisFound, count, found.Count);
             string folder = string.IsNullOrEmpty(parameter.SaveReportFolder) ? Settings.Default.ReportsFolder : parameter.SaveReportFolder;

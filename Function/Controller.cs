@@ -69,17 +69,13 @@ namespace QUALERIO.Function
             }
             var report = new XmlReport
             {
-                ProductVersion = Strings.ProductName + " " + Constants.AssemblyFileVersion,
-                ComputerName = Environment.MachineName,
-                Username = Environment.UserName,
                 DeleteMethod = new Constants.TMethod(method).ToString(),
-                StartTime = start,
-                EndTime = DateTime.Now,
                 Status = status,
                 StatusString = Strings.ResourceManager.GetString("Status" + status, Strings.Culture),
                 IsClean = TasksToExecute.IsAutomaticCreatedCollection,
                 XmlReportTask = tasks.Select(task => new XmlReportTask { Name = ReportName(task), XmlReportDeletedObject = run.EntriesOf(task).ToArray() }).ToArray()
             };
+            report.Describe(start);
             // The report of a total erase goes to a drive that was not erased, if it is wanted.
             string folder = !Settings.Default.TotalErase ? Settings.Default.ReportsFolder
                 : tasks.All(task => task.SaveTotalEraseReport) ? EraseDisk.FolderOutside(tasks) : null;

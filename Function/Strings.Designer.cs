@@ -470,6 +470,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string SignatureLine {
+            get {
+                return ResourceManager.GetString("SignatureLine", resourceCulture);
+            }
+        }
+        
         public static string SolidEraseSupported {
             get {
                 return ResourceManager.GetString("SolidEraseSupported", resourceCulture);

@@ -61,7 +61,7 @@ namespace QUALERIO.Function.Engine
         /// </summary>
         internal void Report(BaseTask task, string objectName, bool ok, string message)
         {
-            EntriesOf(task).Add(new XmlReportDeletedObject { ObjectName = objectName, AdditionalMessage = message });
+            EntriesOf(task).Add(new XmlReportDeletedObject { ObjectName = XmlReportHeader.ObjectName(objectName), AdditionalMessage = message });
             if (!ok)
             {
                 ErrorCount++;

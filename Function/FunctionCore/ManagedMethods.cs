@@ -1,3 +1,4 @@
+using System;
 using MakerServers;
 
 namespace FunctionCore
@@ -17,6 +18,13 @@ namespace FunctionCore
             LicenceAnswer answer = LicenceServer.Check(productName, Constants.AssemblyFileVersion);
             return new RegistrationInfo { pbCanContinue = answer.CanContinue, pbIsTrial = answer.IsTrial, lbTrialDaysLeft = answer.TrialDaysLeft };
         }
+
+        /// <summary>
+        /// The go id of the shop page for the edition in the user's language, e.g.
+        /// "buy_qualerio_enu"; Strings.BuyNowLink puts it on the go-link base (Resources.GoLinkBase).
+        /// </summary>
+        public static string GetBuyNowGoLink(string productName) =>
+            "buy_" + Uri.EscapeDataString((productName ?? QUALERIO.Function.Strings.ProductName).ToLowerInvariant().Replace(' ', '_')) + "_" + (SettingsClass.Language == "de" ? "ger" : "enu");
 
         /// <summary>
         /// Asks the update server for a newer build (update) or version (upgrade); mode 1 is the

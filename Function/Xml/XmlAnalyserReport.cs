@@ -15,20 +15,8 @@ namespace QUALERIO.Function.Xml
     /// <summary>
     /// The report of an analysis: what was found, grouped by what would delete it.
     /// </summary>
-    public class XmlAnalyserReport
+    public class XmlAnalyserReport : XmlReportHeader
     {
-        public string ProductVersion { get; set; }
-
-        public string ComputerName { get; set; }
-
-        public string Username { get; set; }
-
-        public DateTime StartTime { get; set; }
-
-        public DateTime EndTime { get; set; }
-
-        public string StatusString { get; set; }
-
         [XmlElement]
         public XmlAnalyserReportTask[] XmlAnalyserReportTask { get; set; }
 

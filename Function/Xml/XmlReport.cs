@@ -19,21 +19,9 @@ namespace QUALERIO.Function.Xml
     /// The report of a run, written into the reports folder and read back by the report window.
     /// Every property but the task list is a line of its header.
     /// </summary>
-    public class XmlReport
+    public class XmlReport : XmlReportHeader
     {
-        public string ProductVersion { get; set; }
-
-        public string ComputerName { get; set; }
-
-        public string Username { get; set; }
-
         public string DeleteMethod { get; set; }
-
-        public DateTime StartTime { get; set; }
-
-        public DateTime EndTime { get; set; }
-
-        public string StatusString { get; set; }
 
         public XmlReportStatus Status { get; set; }
 
