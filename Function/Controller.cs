@@ -26,13 +26,15 @@ namespace QUALERIO.Function
         /// <summary>
         /// Creates every task singleton, so their names are read in the language of the start.
         /// </summary>
-        public static void InitAllTasks()
-        {
-            foreach (Type type in typeof(Controller).Assembly.GetTypes().Where(t => typeof(BaseTask).IsAssignableFrom(t) && !t.IsAbstract))
-            {
-                type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null);
-            }
-        }
+        public static void InitAllTasks() => AllTasks();
+
+        /// <summary>
+        /// Every task singleton, the children included.
+        /// </summary>
+        internal static List<BaseTask> AllTasks() => typeof(Controller).Assembly.GetTypes()
+            .Where(type => typeof(BaseTask).IsAssignableFrom(type) && !type.IsAbstract)
+            .Select(type => type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null))
+            .OfType<BaseTask>().SelectMany(task => task.ChildTasks.Prepend(task)).Distinct().ToList();
 
         /// <summary>
         /// Runs the tasks marked for execution with the method, one log row per object, and writes

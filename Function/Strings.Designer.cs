@@ -164,6 +164,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string CopyDiffers {
+            get {
+                return ResourceManager.GetString("CopyDiffers", resourceCulture);
+            }
+        }
+        
         public static string DeleteAdobeFlashTaskName {
             get {
                 return ResourceManager.GetString("DeleteAdobeFlashTaskName", resourceCulture);
@@ -467,6 +473,18 @@ namespace QUALERIO.Function {
         public static string SecurelyDeleted {
             get {
                 return ResourceManager.GetString("SecurelyDeleted", resourceCulture);
+            }
+        }
+        
+        public static string SecureMoveTaskDescription {
+            get {
+                return ResourceManager.GetString("SecureMoveTaskDescription", resourceCulture);
+            }
+        }
+        
+        public static string SecureMoveTaskName {
+            get {
+                return ResourceManager.GetString("SecureMoveTaskName", resourceCulture);
             }
         }
         

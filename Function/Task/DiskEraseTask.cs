@@ -19,6 +19,17 @@ namespace QUALERIO.Function.Task
 
         public static DiskEraseTask Instance { get; } = new DiskEraseTask();
 
+        /// <summary>
+        /// Adds the volumes the shell hands over by their root folders.
+        /// </summary>
+        public override void AddObjectNamesToSelectedObjects(string[] objectNames)
+        {
+            foreach (string name in objectNames)
+            {
+                UserSelectedFileSystemObjects.Add(ManagedMethods.VolumeOf(name));
+            }
+        }
+
         internal override void Execute(EngineRun run) => EraseDisk.EraseAll(run, this);
     }
 

@@ -32,6 +32,17 @@ namespace QUALERIO.Function.Task
             EraseMFTRecords = Settings.Default.EraseMFT
         };
 
+        /// <summary>
+        /// Adds the volumes the shell hands over by their root folders.
+        /// </summary>
+        public override void AddObjectNamesToSelectedObjects(string[] objectNames)
+        {
+            foreach (string name in objectNames)
+            {
+                UserSelectedFileSystemObjects.Add(ManagedMethods.VolumeOf(name));
+            }
+        }
+
         public bool ContainsUserSelectedObjectOfType(XmlFileSystemObjectType objectType, XmlDiskType diskType) =>
             UserSelectedFileSystemObjects.Any(target => target.ObjectType == objectType && target.DiskType == diskType);
 

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+using FunctionCore;
+using QUALERIO.Function.Properties;
+
+namespace QUALERIO.Function
+{
+    /// <summary>
+    /// Deletion lists: the queued tasks with the objects the user chose, the method and whether a
+    /// report is wanted, in a file (extension Constants.DeleteListExtention()). The Windows PE
+    /// erase runs from one.
+    /// </summary>
+    public static class ActionSerializable
+    {
+        /// <summary>
+        /// Whether the last list loaded asked for a report.
+        /// </summary>
+        public static bool SaveReport { get; private set; }
+
+        /// <summary>
+        /// Writes the queue with the method of Settings.MethodForPE.
+        /// </summary>
+        public static void SaveDeleteListToFile(string path, bool saveReport)
+        {
+            var list = new DeleteList
+            {
+                SaveReport = saveReport,
+                Method = Settings.Default.MethodForPE,
+                Tasks = TasksToExecute.MarkedForExecution.Select(task => new DeleteListTask { Id = task.Id, Objects = task.UserSelectedFileSystemObjects.ToArray() }).ToArray()
+            };
+            using (var writer = new StreamWriter(path))
+            {
+                new XmlSerializer(typeof(DeleteList)).Serialize(writer, list);
+            }
+        }
+
+        /// <summary>
+        /// Queues the tasks of a list with its objects, and takes its method into
+        /// Settings.MethodForPE. False when the file can't be read.
+        /// </summary>
+        public static bool LoadDeleteListFromFile(string path)
+        {
+            DeleteList list;
+            try
+            {
+                using (var reader = new StreamReader(path))
+                {
+                    list = (DeleteList)new XmlSerializer(typeof(DeleteList)).Deserialize(reader);
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is XmlException)
+            {
+                Helper.LogException(ex);
+                return false;
+            }
+            Dictionary<Guid, BaseTask> tasks = Controller.AllTasks().ToDictionary(task => task.Id);
+            foreach (DeleteListTask entry in list.Tasks ?? Array.Empty<DeleteListTask>())
+            {
+                BaseTask task = tasks[entry.Id];
+                task.UserSelectedFileSystemObjects.Clear();
+                foreach (XmlFileSystemObject target in entry.Objects ?? Array.Empty<XmlFileSystemObject>())
+                {
+                    task.UserSelectedFileSystemObjects.Add(target);
+                }
+                TasksToExecute.Add(task);
+            }
+            SaveReport = list.SaveReport;
+            Settings.Default.MethodForPE = list.Method;
+            return true;
+        }
+
+        public class DeleteList
+        {
+            [XmlAttribute]
+            public bool SaveReport { get; set; }
+
+            [XmlAttribute]
+            public string Method { get; set; }
+
+            [XmlElement("Task")]
+            public DeleteListTask[] Tasks { get; set; }
+        }
+
+        public class DeleteListTask
+        {
+            [XmlAttribute]
+            public Guid Id { get; set; }
+
+            [XmlElement("Object")]
+            public XmlFileSystemObject[] Objects { get; set; }
+        }
+    }
+}
