@@ -38,13 +38,18 @@ namespace QUALERIO.Function
 
         /// <summary>
         /// Runs the tasks marked for execution with the method, one log row per object, and writes
-        /// the report into the reports folder. Returns the report's path, or null when no report
+        /// the report into the reports folder; with analyseOnly it erases nothing and lists what
+        /// it would erase. Returns the report's path, or null when no report
         /// was written.
         /// </summary>
         public static string ExecuteTasks(NativeMethods.ESafeEraseMethode method, bool analyseOnly)
         {
             List<BaseTask> tasks = TasksToExecute.MarkedForExecution.ToList();
-            var run = new EngineRun(method, analyseOnly, tasks.Sum(task => task.PredefinedAndUserTargetObjects.Count),
+            if (analyseOnly)
+            {
+                return ListTasks(tasks);
+            }
+            var run = new EngineRun(method, tasks.Sum(task => task.PredefinedAndUserTargetObjects.Count),
                 progress => EngineProgressChanged?.Invoke(null, new EngineProgressEventArgs(progress)));
             _current = run;
             DateTime start = DateTime.Now;
@@ -82,6 +87,32 @@ namespace QUALERIO.Function
             string folder = !Settings.Default.TotalErase ? Settings.Default.ReportsFolder
                 : tasks.All(task => task.SaveTotalEraseReport) ? EraseDisk.FolderOutside(tasks) : null;
             return folder == null ? null : report.Save(folder);
+        }
+
+        /// <summary>
+        /// The run that erases nothing: what the tasks would erase, in an analyser report.
+        /// </summary>
+        private static string ListTasks(List<BaseTask> tasks)
+        {
+            DateTime start = DateTime.Now;
+            var report = new XmlAnalyserReport
+            {
+                XmlAnalyserReportTask = tasks.Select(task => new XmlAnalyserReportTask
+                {
+                    Name = ReportName(task),
+                    XMLAnalyserReportObject = task.PredefinedAndUserTargetObjects.SelectMany(target => target.ContainedObjects()).Select(XmlReportHeader.ObjectName).ToArray()
+                }).ToArray()
+            };
+            foreach (XmlAnalyserReportTask task in report.XmlAnalyserReportTask)
+            {
+                EngineProgressChanged?.Invoke(null, new EngineProgressEventArgs(new EngineProgressEventArgs.EngineProgress
+                {
+                    DataGridLogMessage = string.Format(Strings.WouldBeDeleted, task.Name, task.XMLAnalyserReportObject.Length), DataGridNextRowIsNewRow = true, Result = true, ProgressInPercent = 100
+                }));
+            }
+            report.StatusString = string.Format(Strings.AnalysisFound, report.XmlAnalyserReportTask.Sum(task => task.XMLAnalyserReportObject.Length), report.XmlAnalyserReportTask.Length);
+            report.Describe(start);
+            return report.Save(Settings.Default.ReportsFolder);
         }
 
         /// <summary>

@@ -602,6 +602,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string WouldBeDeleted {
+            get {
+                return ResourceManager.GetString("WouldBeDeleted", resourceCulture);
+            }
+        }
+        
         public static string Yes {
             get {
                 return ResourceManager.GetString("Yes", resourceCulture);

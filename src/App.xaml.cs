@@ -94,7 +94,8 @@ namespace QUALERIO
             {
                 ManagedMethods.CheckForUpdates(0, false, out _, out _);
             }
-            MainWindow = new MainWindow();
+            // Started by the file shredder or silently, the program ends when the run is finished.
+            MainWindow = new MainWindow { CloseMeWhenFinishClicked = Constants.CommandLineArgs.StartInSilentMode || Constants.CommandLineArgs.StartedFromFileShredder };
             ShutdownMode = ShutdownMode.OnMainWindowClose;
             MainWindow.Show();
         }

@@ -22,11 +22,10 @@ namespace QUALERIO.Function.Engine
         private int _objectsDone;
         private volatile bool _cancelled;
 
-        internal EngineRun(NativeMethods.ESafeEraseMethode method, bool analyseOnly, int objectCount, Action<EngineProgressEventArgs.EngineProgress> progress)
+        internal EngineRun(NativeMethods.ESafeEraseMethode method, int objectCount, Action<EngineProgressEventArgs.EngineProgress> progress)
         {
             Method = method;
             Passes = ErasePasses.For(method);
-            AnalyseOnly = analyseOnly;
             _objectCount = Math.Max(objectCount, 1);
             _progress = progress;
         }
@@ -34,11 +33,6 @@ namespace QUALERIO.Function.Engine
         internal NativeMethods.ESafeEraseMethode Method { get; }
 
         internal IReadOnlyList<byte[]> Passes { get; }
-
-        /// <summary>
-        /// True when the run only lists what it would erase.
-        /// </summary>
-        internal bool AnalyseOnly { get; }
 
         internal int ErrorCount { get; private set; }
 

@@ -50,7 +50,10 @@ namespace QUALERIO.Function.Xml
             return reports;
         }
 
-        private static XmlReportLite Read(string file)
+        /// <summary>
+        /// What a report file holds; InvalidOperationException or XmlException when it is no report.
+        /// </summary>
+        public static XmlReportLite Read(string file)
         {
             using (var reader = XmlReader.Create(file))
             {

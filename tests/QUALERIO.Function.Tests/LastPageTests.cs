@@ -1,0 +1,38 @@
+using FunctionCore;
+using QUALERIO.Function.Task;
+using QUALERIO.Function.Xml;
+using Xunit;
+
+namespace QUALERIO.Function.Tests
+{
+    public class LastPageTests : EngineFixture
+    {
+        [Fact]
+        public void AnAnalyseOnlyRunListsWhatItWouldEraseAndErasesNothing()
+        {
+            string a = Work.File("a.txt", "a"), b = Work.File("folder/sub/b.txt", "b");
+            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Clear();
+            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(a, XmlFileSystemObjectType.File));
+            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(Path.Combine(Work.Path, "folder"), XmlFileSystemObjectType.Folder));
+            Assert.True(TasksToExecute.Add(DeleteFilesFoldersTask.Instance));
+
+            // As LastPage starts the run with "analyse only" checked on the method chooser.
+            string reportFile = Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Gutmann, true);
+
+            Assert.True(File.Exists(a) && File.Exists(b));
+            Assert.True(XmlReportLite.Read(reportFile).IsAnalyse);
+            var report = Read<XmlAnalyserReport>(reportFile);
+            Assert.Equal(new[] { a, b }, Assert.Single(report.XmlAnalyserReportTask).XMLAnalyserReportObject.OrderBy(o => o));
+            Assert.Contains(Rows, row => row.DataGridLogMessage == string.Format(Strings.WouldBeDeleted, DeleteFilesFoldersTask.Instance.Name, 2));
+        }
+
+        [Fact]
+        public void TheWriteSpeedIsMeasuredWhereAFileCanBeWritten()
+        {
+            string file = Path.Combine(Work.Path, "temp.dat");
+            Assert.True(ServiceInterface.GetMillisecondsForGigabyteDeletion(file) >= 0);
+            Assert.False(File.Exists(file));
+            Assert.Equal(-1, ServiceInterface.GetMillisecondsForGigabyteDeletion(Path.Combine(Work.Path, "missing", "temp.dat")));
+        }
+    }
+}
