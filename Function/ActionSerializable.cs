@@ -5,7 +5,9 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using FunctionCore;
+using QUALERIO.Function.Engine.Commands;
 using QUALERIO.Function.Properties;
+using QUALERIO.Function.Task;
 
 namespace QUALERIO.Function
 {
@@ -24,14 +26,37 @@ namespace QUALERIO.Function
         /// <summary>
         /// Writes the queue with the method of Settings.MethodForPE.
         /// </summary>
-        public static void SaveDeleteListToFile(string path, bool saveReport)
+        public static void SaveDeleteListToFile(string path, bool saveReport) =>
+            Write(path, saveReport, TasksToExecute.MarkedForExecution.Select(task => new DeleteListTask { Id = task.Id, Objects = task.UserSelectedFileSystemObjects.ToArray() }));
+
+        /// <summary>
+        /// Writes what only Windows PE can erase, the disk-erase task's objects that Windows runs
+        /// from, as the PE deletion list into the root of a drive. Returns the list's path, or null
+        /// when there is nothing of that kind.
+        /// </summary>
+        public static string SaveOfflineDeleteList(string driveRoot, bool saveReport)
         {
-            var list = new DeleteList
+            XmlFileSystemObject[] offline = DiskEraseTask.Instance.UserSelectedFileSystemObjects.Where(o => o.IsOnlyDestructableOffline).ToArray();
+            if (offline.Length == 0)
             {
-                SaveReport = saveReport,
-                Method = Settings.Default.MethodForPE,
-                Tasks = TasksToExecute.MarkedForExecution.Select(task => new DeleteListTask { Id = task.Id, Objects = task.UserSelectedFileSystemObjects.ToArray() }).ToArray()
-            };
+                return null;
+            }
+            string path = Path.Combine(driveRoot, "PEDeleteList" + Constants.DeleteListExtention());
+            Write(path, saveReport, new[] { new DeleteListTask { Id = DiskEraseTask.Instance.Id, Objects = offline } });
+            return path;
+        }
+
+        /// <summary>
+        /// The root of a fixed drive the queued tasks do not erase, for the PE deletion list; the
+        /// system drive where every one is erased (Windows PE reads the list before it erases).
+        /// </summary>
+        public static string DeleteListDrive() =>
+            EraseDisk.RootsOutside(TasksToExecute.MarkedForExecution).Where(o => o.BusType != XmlBusType.USB).Select(o => o.ObjectMnemonicName).FirstOrDefault()
+            ?? Environment.GetEnvironmentVariable("SystemDrive") + "\\";
+
+        private static void Write(string path, bool saveReport, IEnumerable<DeleteListTask> tasks)
+        {
+            var list = new DeleteList { SaveReport = saveReport, Method = Settings.Default.MethodForPE, Tasks = tasks.ToArray() };
             using (var writer = new StreamWriter(path))
             {
                 new XmlSerializer(typeof(DeleteList)).Serialize(writer, list);

@@ -278,6 +278,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string ErasedAfterRestart {
+            get {
+                return ResourceManager.GetString("ErasedAfterRestart", resourceCulture);
+            }
+        }
+        
         public static string ExecutionAbortQuestionCaption {
             get {
                 return ResourceManager.GetString("ExecutionAbortQuestionCaption", resourceCulture);

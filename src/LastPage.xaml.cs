@@ -9,9 +9,11 @@ using System.Windows.Input;
 using FunctionCore;
 using QUALERIO.Function;
 using QUALERIO.Function.Engine.Controller;
+using QUALERIO.Function.Task;
 using QUALERIO.Function.Xml;
 using QUALERIO.Pages;
 using QUALERIO.QUALERIOReport;
+using QUALERIO.Services;
 using Settings = QUALERIO.Function.Properties.Settings;
 
 namespace QUALERIO
@@ -27,6 +29,7 @@ namespace QUALERIO
         private readonly BackgroundWorker worker = new BackgroundWorker();
         private DateTime _started;
         private string _reportFile;
+        private NativeMethods.ESafeEraseMethode _method;
 
         public enum TaskStatus
         {
@@ -77,7 +80,7 @@ namespace QUALERIO
             }
             DescTB.Text = PageStrings.DescProgress;
             RunningTasksTB.Text = PageStrings.RunningTasks + ": " + string.Join(", ", TasksToExecute.MarkedForExecution.Select(task => task.Name).Distinct());
-            NativeMethods.ESafeEraseMethode method = FunctionCore.Helper.AmIPE()
+            _method = FunctionCore.Helper.AmIPE()
                 ? Enum.Parse<NativeMethods.ESafeEraseMethode>(Settings.Default.MethodForPE)
                 : MethodChooserPage.methodchooser.SelectedTMethod.Method;
             UserCancelOperation = false;
@@ -88,7 +91,7 @@ namespace QUALERIO
                 MainWindow.main.WindowState = WindowState.Minimized;
             }
             Controller.EngineProgressChanged += Controller_EngineProgressChanged;
-            worker.RunWorkerAsync(method);
+            worker.RunWorkerAsync(_method);
             Mouse.OverrideCursor = Cursors.Arrow;
         }
 
@@ -129,11 +132,24 @@ namespace QUALERIO
             catch (ArgumentOutOfRangeException)
             {
             }
-            TasksToExecute.Clear();
-            MainWindow.main.IsDirty = false;
             if (Settings.Default.MinimizedToTray)
             {
                 MainWindow.main.WindowState = WindowState.Normal;
+            }
+            bool restartIntoPE = !FunctionCore.Helper.AmIPE() && !UserCancelOperation && TasksToExecute.MarkedForExecution.Contains(DiskEraseTask.Instance)
+                && DiskEraseTask.Instance.UserSelectedFileSystemObjects.Any(o => o.IsOnlyDestructableOffline);
+            if (restartIntoPE)
+            {
+                Settings.Default.MethodForPE = _method.ToString();
+                Settings.Default.Save();
+                ActionSerializable.SaveOfflineDeleteList(ActionSerializable.DeleteListDrive(), DiskEraseTask.Instance.SaveTotalEraseReport);
+            }
+            TasksToExecute.Clear();
+            MainWindow.main.IsDirty = false;
+            if (restartIntoPE)
+            {
+                PrepareRestartIntoPE();
+                return;
             }
             if (_automaticlShutdownAfterExecution)
             {
@@ -143,6 +159,30 @@ namespace QUALERIO
             {
                 MainWindow.main.Close();
             }
+        }
+
+        /// <summary>
+        /// What Windows runs from is erased from Windows PE: the boot into it is prepared in the
+        /// background, then the user is asked to restart.
+        /// </summary>
+        private void PrepareRestartIntoPE()
+        {
+            var preparation = new BackgroundWorker();
+            preparation.DoWork += (sender, e) => e.Result = PEBoot.Prepare(step => Dispatcher.BeginInvoke(new Action(() => DescTB.Text = step)));
+            preparation.RunWorkerCompleted += (sender, e) =>
+            {
+                if (e.Error != null || !(bool)e.Result)
+                {
+                    ResultTB.Text = PageStrings.PreparingPEFailed;
+                    return;
+                }
+                if (new Controls.CustomMessageWindow(PageStrings.RestartAndStartPEQuestion, false, true).ShowDialog() == true)
+                {
+                    Process.Start("shutdown.exe", "/r /t 0");
+                }
+            };
+            DescTB.Text = PageStrings.StartPrepareBoot;
+            preparation.RunWorkerAsync();
         }
 
         /// <summary>

@@ -27,6 +27,12 @@ namespace QUALERIO.Function.Engine.Commands
             {
                 try
                 {
+                    if (target.IsOnlyDestructableOffline && !Helper.AmIPE())
+                    {
+                        // What Windows runs from is erased from Windows PE, after a restart.
+                        run.Report(task, Name(target), true, Strings.ErasedAfterRestart);
+                        continue;
+                    }
                     Erase(run, task, target);
                 }
                 catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
@@ -98,11 +104,18 @@ namespace QUALERIO.Function.Engine.Commands
         /// </summary>
         internal static string FolderOutside(IEnumerable<BaseTask> tasks)
         {
-            var erased = tasks.SelectMany(task => task.PredefinedAndUserTargetObjects).Where(o => o.IsDevice).Select(o => o.DiskId).ToHashSet();
-            string root = ManagedMethods.GetDrivesAndRegions(false, true, false, false)
-                .Where(o => o.ObjectType == XmlFileSystemObjectType.Partition && o.ObjectMnemonicName.Length > 0 && !erased.Contains(o.DiskId))
-                .OrderBy(o => o.BusType == XmlBusType.USB ? 0 : 1).Select(o => o.ObjectMnemonicName).FirstOrDefault();
+            string root = RootsOutside(tasks).OrderBy(o => o.BusType == XmlBusType.USB ? 0 : 1).Select(o => o.ObjectMnemonicName).FirstOrDefault();
             return root == null ? null : Path.Combine(root, "QUALERIO Reports");
+        }
+
+        /// <summary>
+        /// The volumes on the disks the tasks do not erase.
+        /// </summary>
+        internal static IEnumerable<XmlFileSystemObject> RootsOutside(IEnumerable<BaseTask> tasks)
+        {
+            var erased = tasks.SelectMany(task => task.PredefinedAndUserTargetObjects).Where(o => o.IsDevice).Select(o => o.DiskId).ToHashSet();
+            return ManagedMethods.GetDrivesAndRegions(false, true, false, false)
+                .Where(o => o.ObjectType == XmlFileSystemObjectType.Partition && o.ObjectMnemonicName.Length > 0 && !erased.Contains(o.DiskId));
         }
     }
 }
