@@ -47,7 +47,17 @@ namespace QUALERIO.Function.Task
 
         public static DeleteInternetFilesTask Instance { get; } = new DeleteInternetFilesTask();
 
-        public override List<BaseTask> ChildTasks => base.ChildTasks.Where(child => child.ProgramIsInstalled).ToList();
+        /// <summary>
+        /// Each browser is looked up once, not once for each of its children.
+        /// </summary>
+        public override List<BaseTask> ChildTasks
+        {
+            get
+            {
+                var installed = new Dictionary<string, bool>();
+                return base.ChildTasks.Where(child => installed.TryGetValue(child.ProgramName, out bool known) ? known : installed[child.ProgramName] = child.ProgramIsInstalled).ToList();
+            }
+        }
 
         private void Child(string id, string name, Browser browser, params string[] inEveryProfile) => Child(id, name, browser, inEveryProfile, null);
 
