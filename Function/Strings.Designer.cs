@@ -356,12 +356,6 @@ namespace QUALERIO.Function {
             }
         }
         
-        public static string MethodDod522022M {
-            get {
-                return ResourceManager.GetString("MethodDod522022M", resourceCulture);
-            }
-        }
-        
         public static string MethodDoDShort {
             get {
                 return ResourceManager.GetString("MethodDoDShort", resourceCulture);
@@ -380,39 +374,15 @@ namespace QUALERIO.Function {
             }
         }
         
-        public static string MethodHighSecRandomPattern {
-            get {
-                return ResourceManager.GetString("MethodHighSecRandomPattern", resourceCulture);
-            }
-        }
-        
         public static string MethodHMGST4 {
             get {
                 return ResourceManager.GetString("MethodHMGST4", resourceCulture);
             }
         }
         
-        public static string MethodMediumSecRandomPattern {
-            get {
-                return ResourceManager.GetString("MethodMediumSecRandomPattern", resourceCulture);
-            }
-        }
-        
         public static string MethodPseudorandom {
             get {
                 return ResourceManager.GetString("MethodPseudorandom", resourceCulture);
-            }
-        }
-        
-        public static string MethodSchneierRandomPattern {
-            get {
-                return ResourceManager.GetString("MethodSchneierRandomPattern", resourceCulture);
-            }
-        }
-        
-        public static string MethodStandardRandomPattern {
-            get {
-                return ResourceManager.GetString("MethodStandardRandomPattern", resourceCulture);
             }
         }
         

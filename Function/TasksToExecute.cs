@@ -18,6 +18,11 @@ namespace QUALERIO.Function
         public static bool IsAutomaticCreatedCollection { get; set; }
 
         /// <summary>
+        /// The next run erases nothing and lists what it would erase. A cleared queue clears it.
+        /// </summary>
+        public static bool AnalyseOnly { get; set; }
+
+        /// <summary>
         /// Queues a task once. A task with a target that must not be erased is refused: false.
         /// </summary>
         public static bool Add(BaseTask task)
@@ -54,6 +59,7 @@ namespace QUALERIO.Function
         {
             MarkedForExecution.Clear();
             IsAutomaticCreatedCollection = false;
+            AnalyseOnly = false;
         }
     }
 }

@@ -39,9 +39,9 @@ namespace QUALERIO
         }
 
         /// <summary>
-        /// The run erases nothing and lists what it would erase.
+        /// The run erases nothing and lists what it would erase; the queue holds it.
         /// </summary>
-        public static bool AnalyseOnly { get; set; }
+        public static bool AnalyseOnly { get => TasksToExecute.AnalyseOnly; set => TasksToExecute.AnalyseOnly = value; }
 
         /// <summary>
         /// The computer is shut down when the run has ended.
@@ -81,7 +81,7 @@ namespace QUALERIO
             DescTB.Text = PageStrings.DescProgress;
             RunningTasksTB.Text = PageStrings.RunningTasks + ": " + string.Join(", ", TasksToExecute.MarkedForExecution.Select(task => task.Name).Distinct());
             _method = FunctionCore.Helper.AmIPE()
-                ? Enum.Parse<NativeMethods.ESafeEraseMethode>(Settings.Default.MethodForPE)
+                ? (NativeMethods.ESafeEraseMethode)Enum.Parse(typeof(NativeMethods.ESafeEraseMethode), Settings.Default.MethodForPE)
                 : MethodChooserPage.methodchooser.SelectedTMethod.Method;
             UserCancelOperation = false;
             _running = this;
@@ -144,6 +144,13 @@ namespace QUALERIO
                 Settings.Default.Save();
                 ActionSerializable.SaveOfflineDeleteList(ActionSerializable.DeleteListDrive(), DiskEraseTask.Instance.SaveTotalEraseReport);
             }
+            // The run's choices end with it, as Home ends them: the next run starts from the
+            // chooser's defaults.
+            bool shutdown = _automaticlShutdownAfterExecution;
+            _automaticlShutdownAfterExecution = false;
+            Settings.Default.TotalErase = false;
+            Settings.Default.Save();
+            DiskEraseTask.Instance.SaveTotalEraseReport = true;
             TasksToExecute.Clear();
             MainWindow.main.IsDirty = false;
             if (restartIntoPE)
@@ -151,7 +158,7 @@ namespace QUALERIO
                 PrepareRestartIntoPE();
                 return;
             }
-            if (_automaticlShutdownAfterExecution)
+            if (shutdown)
             {
                 Process.Start(FunctionCore.Helper.AmIPE() ? "wpeutil.exe" : "shutdown.exe", FunctionCore.Helper.AmIPE() ? "shutdown" : "/s /t 0");
             }

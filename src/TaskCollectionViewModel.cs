@@ -160,6 +160,8 @@ namespace QUALERIO
                     }
                 }
             }
+            // The window bound the collection made before this one.
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Tasks)));
         #endregion
         }
 

@@ -86,7 +86,7 @@ namespace QUALERIO.Function.Tests
             Controller.EngineProgressChanged += measure;
 
             ApplyChanges();
-            var report = Read<XmlReport>(Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Dod522022M, false));
+            var report = Read<XmlReport>(Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.DoDShort, false));
             Controller.EngineProgressChanged -= measure;
 
             Assert.Contains(Rows, row => row.DataGridLogMessage == string.Format(Strings.FreeSpaceFilled, _volume.Root, free, 3));

@@ -17,13 +17,20 @@ namespace QUALERIO.Function.Tests
             Assert.True(TasksToExecute.Add(DeleteFilesFoldersTask.Instance));
 
             // As LastPage starts the run with "analyse only" checked on the method chooser.
-            string reportFile = Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Gutmann, true);
+            TasksToExecute.AnalyseOnly = true;
+            string reportFile = Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Gutmann, TasksToExecute.AnalyseOnly);
 
             Assert.True(File.Exists(a) && File.Exists(b));
             Assert.True(XmlReportLite.Read(reportFile).IsAnalyse);
             var report = Read<XmlAnalyserReport>(reportFile);
             Assert.Equal(new[] { a, b }, Assert.Single(report.XmlAnalyserReportTask).XMLAnalyserReportObject.OrderBy(o => o));
             Assert.Contains(Rows, row => row.DataGridLogMessage == string.Format(Strings.WouldBeDeleted, DeleteFilesFoldersTask.Instance.Name, 2));
+
+            // LastPage ends the run; the next one, with the box left unchecked, erases.
+            TasksToExecute.Clear();
+            Assert.True(TasksToExecute.Add(DeleteFilesFoldersTask.Instance));
+            Assert.False(XmlReportLite.Read(Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Gutmann, TasksToExecute.AnalyseOnly)).IsAnalyse);
+            Assert.False(File.Exists(a) || File.Exists(b));
         }
 
         [Fact]

@@ -8,6 +8,33 @@ namespace QUALERIO.Function.Tests
 {
     public class SettingsTests : EngineFixture
     {
+        [Fact]
+        public void EachStandardMethodOfTheSettingsPageIsTheChoosersMethodAtItsPlace()
+        {
+            // The lists of the settings page and of the method chooser, in their order.
+            var settingsPage = new[]
+            {
+                NativeMethods.ESafeEraseMethode.Dod522022M, NativeMethods.ESafeEraseMethode.Gutmann, NativeMethods.ESafeEraseMethode.SchneierRandomPattern,
+                NativeMethods.ESafeEraseMethode.MediumSecRandomPattern, NativeMethods.ESafeEraseMethode.HighSecRandomPattern, NativeMethods.ESafeEraseMethode.StandardRandomPattern
+            };
+            var chooser = new[]
+            {
+                NativeMethods.ESafeEraseMethode.DoD251Ext, NativeMethods.ESafeEraseMethode.Gutmann, NativeMethods.ESafeEraseMethode.GermanBSI,
+                NativeMethods.ESafeEraseMethode.DoDShort, NativeMethods.ESafeEraseMethode.HMGST4, NativeMethods.ESafeEraseMethode.Pseudorandom
+            };
+            var names = new[] { Strings.MethodDoD251Ext, Strings.MethodGutmann, Strings.MethodGermanBSI, Strings.MethodDoDShort, Strings.MethodHMGST4, Strings.MethodPseudorandom };
+            for (int i = 0; i < settingsPage.Length; i++)
+            {
+                SettingsClass.StdMethod = settingsPage[i];
+
+                // As the chooser preselects the standard method among its six.
+                Constants.TMethod preselected = chooser.Select(method => new Constants.TMethod(method)).Single(item => item.Method == SettingsClass.StdMethod);
+                Assert.Equal(chooser[i], preselected.Method);
+                Assert.StartsWith(names[i] + " (", preselected.ToString());
+                Assert.Equal(new Constants.TMethod(settingsPage[i]).ToString(), preselected.ToString());
+            }
+        }
+
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
