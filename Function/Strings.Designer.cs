@@ -392,6 +392,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string NothingToWipe {
+            get {
+                return ResourceManager.GetString("NothingToWipe", resourceCulture);
+            }
+        }
+        
         public static string NoPathGiven {
             get {
                 return ResourceManager.GetString("NoPathGiven", resourceCulture);

@@ -20,6 +20,7 @@ namespace QUALERIO.Function.Engine
         private readonly Action<EngineProgressEventArgs.EngineProgress> _progress;
         private readonly int _objectCount;
         private int _objectsDone;
+        private double _targetPart;
         private volatile bool _cancelled;
 
         internal EngineRun(NativeMethods.ESafeEraseMethode method, int objectCount, Action<EngineProgressEventArgs.EngineProgress> progress)
@@ -87,8 +88,37 @@ namespace QUALERIO.Function.Engine
                 ErrorCount = ErrorCount,
                 Result = ok,
                 Task = task,
-                ProgressInPercent = Math.Min(100, _objectsDone * 100 / _objectCount)
+                ProgressInPercent = Percent
             });
+        }
+
+        /// <summary>
+        /// How much of the run is done: the targets done and the part of the one in hand.
+        /// </summary>
+        private int Percent => Math.Min(100, (int)((_objectsDone + _targetPart) * 100 / _objectCount));
+
+        /// <summary>
+        /// The part of the target in hand that is written, from 0 to 1, for a target that takes
+        /// long (a disk, the free space of a volume). Where the percent moves, the bar hears of it
+        /// without a row of the log (an empty message).
+        /// </summary>
+        internal void TargetProgress(BaseTask task, double part)
+        {
+            int before = Percent;
+            _targetPart = Math.Min(part, 1);
+            if (Percent != before)
+            {
+                Progress(task, string.Empty, true, false);
+            }
+        }
+
+        /// <summary>
+        /// The target in hand is done.
+        /// </summary>
+        internal void TargetDone()
+        {
+            _objectsDone++;
+            _targetPart = 0;
         }
 
         /// <summary>
@@ -130,7 +160,7 @@ namespace QUALERIO.Function.Engine
             }
             finally
             {
-                _objectsDone++;
+                TargetDone();
             }
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Security.Principal;
 using Microsoft.Win32;
 
@@ -44,7 +45,8 @@ namespace FunctionCore
         }
 
         /// <summary>
-        /// True when the user's token holds the administrators' group.
+        /// True when the user's token holds the administrators' group; elsewhere when the process
+        /// acts as root now.
         /// </summary>
         public static bool UserIsAdministrator
         {
@@ -52,7 +54,7 @@ namespace FunctionCore
             {
                 if (!OperatingSystem.IsWindows())
                 {
-                    return Environment.IsPrivilegedProcess;
+                    return geteuid() == 0;
                 }
                 using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
                 {
@@ -70,6 +72,9 @@ namespace FunctionCore
         /// A path as this system writes it; the pages join paths with "\".
         /// </summary>
         internal static string ToLocalPath(string path) => Path.DirectorySeparatorChar == '/' && path != null ? path.Replace('\\', '/') : path;
+
+        [DllImport("libc")]
+        private static extern uint geteuid();
 
         public static void LogException(Exception ex)
         {

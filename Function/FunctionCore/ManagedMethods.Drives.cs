@@ -13,8 +13,9 @@ namespace FunctionCore
 
         /// <summary>
         /// The machine's disks, each followed by its partitions and unpartitioned areas, then the
-        /// volumes no listed disk holds (network drives, RAM disks). Disks and partitions are
-        /// reached through the disk's device path, \\.\PhysicalDriveN; volumes through theirs.
+        /// volumes no listed disk holds (network drives, RAM disks), whose DiskId is -1. Disks and
+        /// partitions are reached through the disk's device path, \\.\PhysicalDriveN; volumes
+        /// through theirs.
         /// </summary>
         public static IEnumerable<XmlFileSystemObject> GetDrivesAndRegions(bool excludeRawPartitions, bool excludeUnpartitionedAreas, bool disableDisks, bool disableRegions)
         {
@@ -74,6 +75,7 @@ namespace FunctionCore
             {
                 result.Add(new XmlFileSystemObject(@"\\.\" + volume.Name.TrimEnd('\\'), XmlFileSystemObjectType.Volume)
                 {
+                    DiskId = -1,
                     ObjectName = volume.Name.TrimEnd('\\'), ObjectMnemonicName = volume.Name, Size = volume.TotalSize, BusType = XmlBusType.Unknown,
                     DiskType = volume.DriveType == DriveType.Network ? XmlDiskType.Network : volume.DriveType == DriveType.CDRom ? XmlDiskType.CD : XmlDiskType.Unknown,
                     IsSystemDrive = string.Equals(volume.Name, systemDrive, StringComparison.OrdinalIgnoreCase), ObjectIsDisabled = disableRegions

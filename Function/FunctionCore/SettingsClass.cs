@@ -94,11 +94,13 @@ namespace FunctionCore
 
         /// <summary>
         /// What the analysis looks at for files that were deleted without being overwritten: the
-        /// free-space options, or null when the free space is not to be scanned.
+        /// free-space options, or null when the free space is not to be scanned. As on the start
+        /// page's free-space tile, only an administrator wipes it, and only with a part chosen.
         /// </summary>
         public static FreeSpaceWipingParameter GetAnalyseSettingForUnsafeDeletedFiles()
         {
-            if (!Settings.Default.ScanFreeSpace)
+            if (!Settings.Default.ScanFreeSpace || !Helper.UserIsAdministrator
+                || !(Settings.Default.EraseFreeSpace || Settings.Default.EraseClusterTips || Settings.Default.EraseMFT))
             {
                 return null;
             }

@@ -58,6 +58,13 @@ namespace QUALERIO.Function.Task
                         run.Report(this, volume.ObjectName, false, Strings.VolumeNotMounted);
                         continue;
                     }
+                    // With no part on (the free space itself is off for a user who is no
+                    // administrator) nothing is written, and that is no success.
+                    if (!Parameter.EraseFreeSpace && !Parameter.EraseClusterTips && !Parameter.EraseMFTRecords)
+                    {
+                        run.Report(this, root, false, Strings.NothingToWipe);
+                        continue;
+                    }
                     FreeSpaceWiping.Wipe(run, this, root, Parameter);
                     if (!run.Cancelled)
                     {
@@ -67,6 +74,10 @@ namespace QUALERIO.Function.Task
                 catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
                 {
                     run.Report(this, root, false, ex.Message);
+                }
+                finally
+                {
+                    run.TargetDone();
                 }
             }
         }

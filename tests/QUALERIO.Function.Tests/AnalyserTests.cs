@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using FunctionCore;
 using QUALERIO.Function.Properties;
 using QUALERIO.Function.Task;
@@ -6,6 +7,23 @@ using Xunit;
 
 namespace QUALERIO.Function.Tests
 {
+    /// <summary>
+    /// While it lives, the process acts as the user nobody, who is no administrator (the tests
+    /// run as root).
+    /// </summary>
+    public sealed class NoAdministrator : IDisposable
+    {
+        public NoAdministrator()
+        {
+            Assert.Equal(0, seteuid(65534));
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int seteuid(uint user);
+
+        public void Dispose() => seteuid(0);
+    }
+
     public class AnalyserTests : EngineFixture
     {
         private readonly HomeFolder _home = new HomeFolder();
@@ -53,11 +71,19 @@ namespace QUALERIO.Function.Tests
         }
 
         /// <summary>
-        /// As NavigationAction.AnalyserScan.Start builds the parameter.
+        /// As NavigationAction.AnalyserScan.Start builds the parameter and starts the analysis.
         /// </summary>
-        private void Start()
+        private void Start() => Start(Parameter());
+
+        private void Start(Analyser.AnalyserParameter parameter)
         {
-            var parameter = new Analyser.AnalyserParameter
+            Analyser.StartAnalysis(parameter);
+            Assert.True(_done.Wait(TimeSpan.FromSeconds(30)));
+        }
+
+        private static Analyser.AnalyserParameter Parameter()
+        {
+            return new Analyser.AnalyserParameter
             {
                 AnalyseForUndeletedInternetFiles = !Helper.AmIBlueCon() && Settings.Default.AnalyseBrowserData,
                 AnalyseForUndeletedWindowsAndAppFiles = !Helper.AmIBlueCon() && Settings.Default.AnalyseTempWinData,
@@ -66,8 +92,6 @@ namespace QUALERIO.Function.Tests
                 SaveReportFolder = string.Empty,
                 DoCleanAfterAnalyse = false
             };
-            Analyser.StartAnalysis(parameter);
-            Assert.True(_done.Wait(TimeSpan.FromSeconds(30)));
         }
 
         private string[] Traces()
@@ -102,6 +126,23 @@ namespace QUALERIO.Function.Tests
             var report = Read<XmlAnalyserReport>(Path.Combine(Reports.Path, Analyser.cachedReport.FileNameOfReport));
             Assert.Equal(traces.OrderBy(t => t), report.XmlAnalyserReportTask.SelectMany(task => task.XMLAnalyserReportObject).OrderBy(t => t));
             Assert.Contains(report.XmlAnalyserReportTask, task => task.Name == "Google Chrome: " + Strings.BrowserCookies);
+        }
+
+        [Fact]
+        public void ForAUserWhoIsNoAdministratorTheAnalysisQueuesNoFreeSpace()
+        {
+            // The settings as they are by default.
+            Settings.Default.ScanFreeSpace = true;
+            Analyser.AnalyserParameter parameter;
+            using (new NoAdministrator())
+            {
+                parameter = Parameter();
+            }
+
+            Start(parameter);
+
+            Assert.Equal(AnalyserState.ScanCompleted, Assert.Single(_finished).Result.State);
+            Assert.DoesNotContain(FreeSpaceWipingTask.Instance, TasksToExecute.MarkedForExecution);
         }
 
         [Fact]

@@ -53,7 +53,8 @@ namespace QUALERIO.Function.Tests
             }
             Assert.Equal(XmlReportStatus.Completed, report.Status);
             Assert.Equal(Strings.SecurelyDeleted, Entries(report)[image]);
-            Assert.Equal(ErasePasses.For(method).Count, Rows.Count(row => row.Task == DiskEraseTask.Instance && !row.DataGridNextRowIsNewRow));
+            Assert.Equal(ErasePasses.For(method).Count, Rows.Count(row => row.Task == DiskEraseTask.Instance && !row.DataGridNextRowIsNewRow && row.DataGridLogMessage.Length > 0));
+            Assert.Contains(Rows, row => row.ProgressInPercent > 0 && row.ProgressInPercent < 100);
         }
 
         [Fact]

@@ -39,6 +39,10 @@ namespace QUALERIO.Function.Engine.Commands
                 {
                     run.Report(task, Name(target), false, ex.Message);
                 }
+                finally
+                {
+                    run.TargetDone();
+                }
             }
         }
 
@@ -54,8 +58,12 @@ namespace QUALERIO.Function.Engine.Commands
                 using (Stream device = Open(target.LocalPath))
                 {
                     long length = target.Size > 0 ? target.Size : device.Length - target.Offset;
+                    // The bytes of every pass, for the run's progress.
+                    double total = (double)length * run.Passes.Count;
+                    long done = 0;
                     if (EraseFile.Overwrite(device, target.Offset, length, run.Passes, () => run.Cancelled,
-                        pass => run.Progress(task, string.Format(Strings.DiskPassDone, name, pass, run.Passes.Count), true, false)))
+                        pass => run.Progress(task, string.Format(Strings.DiskPassDone, name, pass, run.Passes.Count), true, false),
+                        count => run.TargetProgress(task, (done += count) / total)))
                     {
                         run.Report(task, name, true, Strings.SecurelyDeleted);
                     }
@@ -82,9 +90,13 @@ namespace QUALERIO.Function.Engine.Commands
             {
                 return handles;
             }
-            IEnumerable<string> roots = target.ObjectType == XmlFileSystemObjectType.Drive
-                ? ManagedMethods.GetDrivesAndRegions(false, true, false, false).Where(o => o.DiskId == target.DiskId).Select(o => o.ObjectMnemonicName)
-                : new[] { target.ObjectMnemonicName };
+            // The volumes of a disk or partition are looked up when the erase runs: in Windows PE
+            // they have other letters than the saved ones.
+            IEnumerable<string> roots = target.ObjectType == XmlFileSystemObjectType.Volume
+                ? new[] { target.ObjectMnemonicName }
+                : ManagedMethods.GetDrivesAndRegions(false, true, false, false)
+                    .Where(o => o.DiskId == target.DiskId && (target.ObjectType == XmlFileSystemObjectType.Drive || o.Offset == target.Offset))
+                    .Select(o => o.ObjectMnemonicName);
             foreach (string root in roots.Where(root => root.Length > 0))
             {
                 SafeFileHandle volume = VolumeAccess.OpenDevice(@"\\.\" + root.TrimEnd('\\'));

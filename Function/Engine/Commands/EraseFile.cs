@@ -12,15 +12,16 @@ namespace QUALERIO.Function.Engine.Commands
     public static class EraseFile
     {
         /// <summary>
-        /// A multiple of every pattern length (1 and 3) and of the sector size.
+        /// A multiple of every pattern length (1 and 3) and of the sector size: the bytes of one write.
         /// </summary>
-        private const int ChunkSize = 3 * 65536;
+        internal const int ChunkSize = 3 * 65536;
 
         /// <summary>
         /// Writes every pass over length bytes from start on, each pass flushed to the disk.
-        /// Returns false when it was cancelled.
+        /// passDone hears of each finished pass, written of the bytes of each write. Returns false
+        /// when it was cancelled.
         /// </summary>
-        internal static bool Overwrite(Stream stream, long start, long length, IReadOnlyList<byte[]> passes, Func<bool> cancelled, Action<int> passDone = null)
+        internal static bool Overwrite(Stream stream, long start, long length, IReadOnlyList<byte[]> passes, Func<bool> cancelled, Action<int> passDone = null, Action<long> written = null)
         {
             var buffer = new byte[ChunkSize];
             for (int pass = 0; pass < passes.Count; pass++)
@@ -47,6 +48,7 @@ namespace QUALERIO.Function.Engine.Commands
                     }
                     stream.Write(buffer, 0, count);
                     remaining -= count;
+                    written?.Invoke(count);
                 }
                 if (stream is FileStream file)
                 {

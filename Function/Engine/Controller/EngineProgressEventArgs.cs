@@ -4,7 +4,7 @@ using FunctionCore;
 namespace QUALERIO.Function.Engine.Controller
 {
     /// <summary>
-    /// A step of a run, as one row of the log.
+    /// A step of a run, as one row of the log; with an empty message only the progress moves.
     /// </summary>
     public class EngineProgressEventArgs : EventArgs
     {
