@@ -24,12 +24,6 @@ namespace QUALERIO.Function
         public static bool SaveReport { get; private set; }
 
         /// <summary>
-        /// Writes the queue with the method of Settings.MethodForPE.
-        /// </summary>
-        public static void SaveDeleteListToFile(string path, bool saveReport) =>
-            Write(path, saveReport, TasksToExecute.MarkedForExecution.Select(task => new DeleteListTask { Id = task.Id, Objects = task.UserSelectedFileSystemObjects.ToArray() }));
-
-        /// <summary>
         /// Writes what only Windows PE can erase, the disk-erase task's objects that Windows runs
         /// from, as the PE deletion list into the root of a drive. Returns the list's path, or null
         /// when there is nothing of that kind.
@@ -85,7 +79,12 @@ namespace QUALERIO.Function
             Dictionary<Guid, BaseTask> tasks = Controller.AllTasks().ToDictionary(task => task.Id);
             foreach (DeleteListTask entry in list.Tasks ?? Array.Empty<DeleteListTask>())
             {
-                BaseTask task = tasks[entry.Id];
+                // A browser's tasks exist only where the browser is installed.
+                if (!tasks.TryGetValue(entry.Id, out BaseTask task))
+                {
+                    ServiceInterface.WriteToLog("The deletion list " + path + " names a task this computer lacks: " + entry.Id);
+                    continue;
+                }
                 task.UserSelectedFileSystemObjects.Clear();
                 foreach (XmlFileSystemObject target in entry.Objects ?? Array.Empty<XmlFileSystemObject>())
                 {

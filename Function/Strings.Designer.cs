@@ -392,6 +392,12 @@ namespace QUALERIO.Function {
             }
         }
         
+        public static string NoMoveTarget {
+            get {
+                return ResourceManager.GetString("NoMoveTarget", resourceCulture);
+            }
+        }
+        
         public static string NothingToWipe {
             get {
                 return ResourceManager.GetString("NothingToWipe", resourceCulture);

@@ -58,6 +58,11 @@ namespace QUALERIO
                         break;
                 }
             }
+            // The shredder's last argument lists what it shreds, a deletion list among them maybe.
+            if (fileShredder && deleteList == e.Args[e.Args.Length - 1])
+            {
+                deleteList = null;
+            }
             ServiceInterface.SetLogging(SettingsClass.LogGui, SettingsClass.LogDirectory, "QUALERIO");
             ServiceInterface.InitDiskImageBaseLog();
             ServiceInterface.InitQUALERIOEngineLog();
@@ -88,7 +93,15 @@ namespace QUALERIO
             });
             if (wipeRecycler || fromShell || deleteList != null || fileShredder)
             {
-                ProgramInitAndShutdown.InitActionsFromCommandLine(wipeRecycler, fromShell, deleteList, fileShredder);
+                // A command the shell handed over badly ends no start: the main window follows.
+                try
+                {
+                    ProgramInitAndShutdown.InitActionsFromCommandLine(wipeRecycler, fromShell, deleteList, fileShredder);
+                }
+                catch (Exception ex)
+                {
+                    Helper.LogException(ex);
+                }
             }
             if (QUALERIO.Function.Properties.Settings.Default.StartLiveUpdateOnStart && ManagedMethods.CheckForUpdates(1, true, out bool update, out _) && update)
             {

@@ -65,6 +65,7 @@ namespace QUALERIO
         {
             string link = FunctionCore.ManagedMethods.GetBuyNowGoLink(MainWindow.ProductName);
             ProcessStartInfo psi = new ProcessStartInfo(String.Format(Strings.BuyNowLink, link));
+            psi.UseShellExecute = true;
             Process.Start(psi);
         }
 

@@ -173,7 +173,7 @@ namespace QUALERIO
                                     if (fso.ObjectType == FunctionCore.XmlFileSystemObjectType.Volume && fso.BusType == FunctionCore.XmlBusType.unknown)
                                     {
                                         Settings.Default.ReportsFolder = fso.ObjectMnemonicName;
-                                        string fullNameOfApplication = Assembly.GetEntryAssembly().Location;
+                                        string fullNameOfApplication = Environment.ProcessPath;
                                         string applicationName = "";
                                         // Each check tests a different file-name suffix, so at
                                         // most one can match. If none matches, applicationName

@@ -187,7 +187,7 @@ namespace QUALERIO
                     {
                         // The new process is started before shutdown so the restart survives the
                         // end of this instance.
-                        System.Diagnostics.Process.Start(Application.ResourceAssembly.Location);
+                        System.Diagnostics.Process.Start(System.Environment.ProcessPath);
                         Application.Current.Shutdown();
                         return;
                     }
@@ -278,7 +278,7 @@ namespace QUALERIO
                     string answer = MessageChannel.PressedButtonResult;
                     if (answer == PageStrings.RestartNow)
                     {
-                        System.Diagnostics.Process.Start(Application.ResourceAssembly.Location);
+                        System.Diagnostics.Process.Start(System.Environment.ProcessPath);
                         Application.Current.Shutdown();
                         return;
                     }

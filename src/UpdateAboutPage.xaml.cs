@@ -101,7 +101,7 @@ namespace QUALERIO
                 if (buttonPressed == PageStrings.RestartNow)
                 {
                     //OK and Restart button pressed
-                    System.Diagnostics.Process.Start(Application.ResourceAssembly.Location);
+                    System.Diagnostics.Process.Start(Environment.ProcessPath);
                     Application.Current.Shutdown();
                 }
                 else if (buttonPressed == PageStrings.NoRestart)
@@ -245,7 +245,7 @@ namespace QUALERIO
                 if (buttonPressed == PageStrings.RestartNow)
                 {
                     //OK and Restart button pressed
-                    System.Diagnostics.Process.Start(Application.ResourceAssembly.Location);
+                    System.Diagnostics.Process.Start(Environment.ProcessPath);
                     Application.Current.Shutdown();
                 }
                 else if (buttonPressed == PageStrings.NoRestart)
@@ -317,9 +317,8 @@ namespace QUALERIO
 
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
-            // On .NET Framework, Process.Start uses the shell by default, so the link opens in the
-            // default browser.
-            System.Diagnostics.Process.Start(e.Uri.ToString());
+            // The shell opens the link in the default browser.
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.ToString()) { UseShellExecute = true });
             // Marks the event handled so the hosting frame does not navigate to the link itself.
             e.Handled = true;
         }

@@ -21,6 +21,11 @@ namespace QUALERIO.Function.Task
 
         public string TargetForFileMove { get; set; }
 
+        /// <summary>
+        /// Without a target nothing is moved, so nothing may be erased.
+        /// </summary>
+        public override Result CanBeSecurelyDeleted => string.IsNullOrEmpty(TargetForFileMove) ? new Result(false, Strings.NoMoveTarget) : base.CanBeSecurelyDeleted;
+
         internal override void Execute(EngineRun run)
         {
             foreach (XmlFileSystemObject source in UserSelectedFileSystemObjects.TakeWhile(_ => !run.Cancelled))

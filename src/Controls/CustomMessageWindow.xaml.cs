@@ -67,7 +67,7 @@ namespace QUALERIO.Controls {
         }
 
         private void BuyNowButton_Click(object sender, RoutedEventArgs e) {
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(string.Format(Strings.BuyNowLink, FunctionCore.ManagedMethods.GetBuyNowGoLink(MainWindow.ProductName))));
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(string.Format(Strings.BuyNowLink, FunctionCore.ManagedMethods.GetBuyNowGoLink(MainWindow.ProductName))) { UseShellExecute = true });
         }
 
         private void AddLicenseButton_Click(object sender, RoutedEventArgs e) {

@@ -95,12 +95,12 @@ namespace QUALERIO.Services
                         if (Constants.RegistrationData.lbTrialDaysLeft <= 0)
                         {
                             ErrorForm f = new ErrorForm(Strings.TrailEndProgrammWillBeExited);
-                            f.Show();
+                            f.ShowDialog();
                         }
                         else
                         {
                             ErrorForm f = new ErrorForm(Strings.ProgrammWillBeExited);
-                            f.Show();
+                            f.ShowDialog();
                         }
                         return false;
                     }
@@ -161,7 +161,7 @@ namespace QUALERIO.Services
                 else
                 {
                     ErrorForm errorForm = new ErrorForm(canbesodone.Message);
-                    errorForm.Show();
+                    errorForm.ShowDialog();
                 }
             }
 
@@ -172,7 +172,7 @@ namespace QUALERIO.Services
                 {
                     var canbesodone = DeleteRecyclerTask.Instance.CanBeSecurelyDeleted;
                     ErrorForm errorForm = new ErrorForm(canbesodone.Message);
-                    errorForm.Show();
+                    errorForm.ShowDialog();
                 }
                 else
                 {

@@ -36,7 +36,7 @@ namespace QUALERIO.Services
                 }
                 return;
             }
-            Process.Start(helpLink);
+            Process.Start(new ProcessStartInfo(helpLink) { UseShellExecute = true });
         }
 
         /// <summary>

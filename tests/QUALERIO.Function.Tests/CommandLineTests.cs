@@ -1,7 +1,6 @@
 using System.IO.MemoryMappedFiles;
 using System.Text;
 using FunctionCore;
-using QUALERIO.Function.Properties;
 using QUALERIO.Function.Task;
 using QUALERIO.Services;
 using Xunit;
@@ -65,6 +64,21 @@ namespace QUALERIO.Function.Tests
         }
 
         [Fact]
+        public void ASecureMoveWithoutATargetIsRefusedAndKeepsTheFiles()
+        {
+            string a = Work.File("from/a.txt", "first");
+            ShellHandsOver(5, string.Empty, a);
+
+            // As ProgramInitAndShutdown checks the task before it queues it.
+            BaseTask task = SharedMemory.ReadFromSharedMemory();
+            Assert.Equal(Strings.NoMoveTarget, task.CanBeSecurelyDeleted.Message);
+            Assert.False(TasksToExecute.Add(task));
+            Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Pseudorandom, false);
+
+            Assert.Equal("first", File.ReadAllText(a));
+        }
+
+        [Fact]
         public void WithoutACommandTheShellMemoryIsRefused()
         {
             File.Delete(SharedFile);
@@ -72,38 +86,6 @@ namespace QUALERIO.Function.Tests
             Assert.Throws<ArgumentNullException>(() => SharedMemory.ReadFromSharedMemory());
             ShellHandsOver(0, string.Empty, "x");
             Assert.Throws<ArgumentNullException>(() => SharedMemory.ReadFromSharedMemory());
-        }
-
-        [Fact]
-        public void ADeletionListLoadsAsItWasWritten()
-        {
-            var file = new XmlFileSystemObject(Work.File("a.txt", "a"), XmlFileSystemObjectType.File);
-            var partition = new XmlFileSystemObject(@"\\.\PhysicalDrive0", XmlFileSystemObjectType.Partition)
-            {
-                Offset = 1 << 20, Size = 1 << 30, DiskId = 0, ObjectName = "C:", ObjectMnemonicName = @"C:\", BusType = XmlBusType.Sata, DiskType = XmlDiskType.Ssd, IsSystemDrive = true, IsOnlyDestructableOffline = true
-            };
-            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Clear();
-            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Add(file);
-            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Clear();
-            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(partition);
-            TasksToExecute.Add(new BaseTask[] { DeleteFilesFoldersTask.Instance, DiskEraseTask.Instance });
-            Settings.Default.MethodForPE = nameof(NativeMethods.ESafeEraseMethode.HMGST4);
-            string list = Path.Combine(Work.Path, "PEDeleteList" + Constants.DeleteListExtention());
-
-            ActionSerializable.SaveDeleteListToFile(list, true);
-            TasksToExecute.Clear();
-            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Clear();
-            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Clear();
-            Settings.Default.MethodForPE = nameof(NativeMethods.ESafeEraseMethode.Gutmann);
-
-            Assert.True(ActionSerializable.LoadDeleteListFromFile(list));
-            Assert.True(ActionSerializable.SaveReport);
-            Assert.Equal(nameof(NativeMethods.ESafeEraseMethode.HMGST4), Settings.Default.MethodForPE);
-            Assert.Equal(new BaseTask[] { DeleteFilesFoldersTask.Instance, DiskEraseTask.Instance }, TasksToExecute.MarkedForExecution);
-            Assert.Equal(file, Assert.Single(DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects));
-            XmlFileSystemObject loaded = Assert.Single(DiskEraseTask.Instance.UserSelectedFileSystemObjects);
-            Assert.Equal((partition.ObjectPath, partition.Offset, partition.Size, partition.ObjectMnemonicName, partition.BusType, partition.DiskType, partition.IsOnlyDestructableOffline),
-                (loaded.ObjectPath, loaded.Offset, loaded.Size, loaded.ObjectMnemonicName, loaded.BusType, loaded.DiskType, loaded.IsOnlyDestructableOffline));
         }
     }
 }

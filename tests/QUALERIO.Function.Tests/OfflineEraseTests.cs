@@ -1,3 +1,4 @@
+using System.Xml.Linq;
 using FunctionCore;
 using QUALERIO.Function.Properties;
 using QUALERIO.Function.Task;
@@ -26,6 +27,11 @@ namespace QUALERIO.Function.Tests
             Assert.All(File.ReadAllBytes(image), b => Assert.Equal(0x5A, b));
             Assert.Equal(Strings.ErasedAfterRestart, Entries(report)["C:"]);
             Assert.Equal(Path.Combine(driveRoot.Path, "PEDeleteList" + Constants.DeleteListExtention()), list);
+
+            // A list may name the browser data of Edge, which this computer lacks: it is left out.
+            XDocument written = XDocument.Load(list);
+            written.Root.AddFirst(new XElement("Task", new XAttribute("Id", "F2451503-CF67-401c-B6EB-1B933781939A")));
+            written.Save(list);
 
             // As MainWindow's branch for Windows PE loads it.
             TasksToExecute.Clear();
