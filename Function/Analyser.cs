@@ -113,6 +113,8 @@ namespace QUALERIO.Function
         {
             _cancel = false;
             _currentAnalyserResult = new AnalyserResult { State = AnalyserState.Running };
+            // The last scan's report is the user's now: what leaves this scan deletes none.
+            cachedReport = null;
             SynchronizationContext starter = SynchronizationContext.Current;
             void OnStarter(Action action)
             {

@@ -122,10 +122,12 @@ namespace QUALERIO.Function.Task
 
         public static DeleteDumpsTask Instance => DeleteWindowsAndAppFilesTask.Instance.Child<DeleteDumpsTask>();
 
+        /// <summary>
+        /// The folder of the small dumps, and the file of the full one.
+        /// </summary>
         protected override IEnumerable<XmlFileSystemObject> PredefinedTargetObjects =>
-            DeleteWindowsAndAppFilesTask.Existing(XmlFileSystemObjectType.Directory,
-                Environment.ExpandEnvironmentVariables(SettingsClass.ReadFromRegistry(CrashControl, "MinidumpDir", false)),
-                Environment.ExpandEnvironmentVariables(SettingsClass.ReadFromRegistry(CrashControl, "DumpFile", false)));
+            DeleteWindowsAndAppFilesTask.Existing(XmlFileSystemObjectType.Directory, Environment.ExpandEnvironmentVariables(SettingsClass.ReadFromRegistry(CrashControl, "MinidumpDir", false)))
+                .Concat(DeleteWindowsAndAppFilesTask.Existing(XmlFileSystemObjectType.File, Environment.ExpandEnvironmentVariables(SettingsClass.ReadFromRegistry(CrashControl, "DumpFile", false))));
     }
 
     /// <summary>The pieces of files check disk recovers, X:\FOUND.nnn\*.chk on the system drive.</summary>

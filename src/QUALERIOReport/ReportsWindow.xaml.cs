@@ -236,7 +236,10 @@ namespace QUALERIO.QUALERIOReport {
 				}));
 
 				// Each header value is added along with its localized title variable, and the
-				// template needs both names.
+				// template needs both names. Location and signature stand in the report only
+				// where the settings asked for them.
+				xlT.AddVariable("Location", string.Empty);
+				xlT.AddVariable("Signature", string.Empty);
 				foreach (InfoRow item in _vm.InfoRows) {
 					if (backgroundWorker.CancellationPending) {
 						return;
@@ -269,6 +272,10 @@ namespace QUALERIO.QUALERIOReport {
 						case "StatusString":
 							xlT.AddVariable("Status", item.Data);
 							xlT.AddVariable("StatusTitle", ReportStrings.Status);
+							break;
+						case "Location":
+						case "Signature":
+							xlT.AddVariable(item.Label, item.Data);
 							break;
 						default:
 							break;

@@ -1,3 +1,4 @@
+using System.Reflection;
 using FunctionCore;
 using QUALERIO.Function.Task;
 using QUALERIO.Function.Xml;
@@ -53,6 +54,31 @@ namespace QUALERIO.Function.Tests
             var report = Read<XmlReport>(reportFile);
             Assert.Equal(DeleteTempWindowsFilesTask.Instance.Name, Assert.Single(report.XmlReportTask).Name);
             Assert.All(files.Append(Path.Combine(Work.Path, "sub")), erased => Assert.Equal(Strings.SecurelyDeleted, Entries(report)[erased]));
+        }
+
+        [Fact]
+        public void TheFullMemoryDumpThatWindowsNamesIsErased()
+        {
+            string dump = Work.File("MEMORY.DMP", "dump");
+            // Windows' crash settings name the file; off Windows they stand in the settings' own store.
+            var registry = (Dictionary<string, string>)typeof(SettingsClass).GetField("_withoutRegistry", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            string dumpFile = @"HKEY_LOCAL_MACHINE\SYSTEM\ControlSet001\Control\CrashControl\DumpFile";
+            registry[dumpFile] = @"%SystemRoot%\MEMORY.DMP";
+            try
+            {
+                WithVariable("SystemRoot", Work.Path, () =>
+                {
+                    ApplyChanges(DeleteDumpsTask.Instance.Id);
+                    Assert.Equal(XmlFileSystemObjectType.File, Assert.Single(DeleteDumpsTask.Instance.PredefinedAndUserTargetObjects).ObjectType);
+                    Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Pseudorandom, false);
+                });
+            }
+            finally
+            {
+                registry.Remove(dumpFile);
+            }
+
+            Assert.False(File.Exists(dump));
         }
 
         [Fact]

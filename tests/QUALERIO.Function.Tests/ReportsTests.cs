@@ -1,6 +1,9 @@
 using System.Xml.Linq;
 using System.Xml.Serialization;
+using ClosedXML.Excel;
+using ClosedXML.Report;
 using FunctionCore;
+using QUALERIO.Function.Properties;
 using QUALERIO.Function.Task;
 using QUALERIO.Function.Xml;
 using Xunit;
@@ -46,6 +49,31 @@ namespace QUALERIO.Function.Tests
             Assert.True(DeleteReportsTask.Instance.DeleteReportList(listed));
             Assert.False(File.Exists(reportFile));
             Assert.Equal(Path.Combine(Reports.Path, "imported.xml"), Assert.Single(XmlReportLite.GetAllReports()).FileName);
+        }
+
+        [Fact]
+        public void AnExportShowsTheLocationAndSignatureThatTheSettingsAskFor()
+        {
+            Settings.Default.ShowLocationAndSignatureOnReports = true;
+            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Clear();
+            DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(Work.File("a.txt", "a"), XmlFileSystemObjectType.File));
+            Assert.True(TasksToExecute.Add(DeleteFilesFoldersTask.Instance));
+            var report = Read<XmlReport>(Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Pseudorandom, false));
+
+            // As the report window's export fills the template with the report's header rows.
+            string export = Path.Combine(Work.Path, "report.xlsx");
+            using (var template = new XLTemplate(Path.Combine(AppContext.BaseDirectory, "ReportTemplate.xlsx")))
+            {
+                template.AddVariable("Location", report.Location);
+                template.AddVariable("Signature", report.Signature);
+                template.Generate();
+                template.SaveAs(export);
+            }
+
+            using var workbook = new XLWorkbook(export);
+            List<string> cells = workbook.Worksheets.Single().CellsUsed().Select(cell => cell.GetString()).ToList();
+            Assert.Contains(report.Location, cells);
+            Assert.Contains(Strings.SignatureLine, cells);
         }
     }
 }
