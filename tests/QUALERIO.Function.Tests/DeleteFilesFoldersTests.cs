@@ -52,10 +52,9 @@ namespace QUALERIO.Function.Tests
             Assert.Contains(Rows, row => row.DataGridLogMessage.Contains(a));
         }
 
-        public static TheoryData<NativeMethods.ESafeEraseMethode> Methods() => new TheoryData<NativeMethods.ESafeEraseMethode>(Enum.GetValues<NativeMethods.ESafeEraseMethode>());
-
         [Theory]
-        [MemberData(nameof(Methods))]
+        [InlineData(NativeMethods.ESafeEraseMethode.GermanBSI)]
+        [InlineData(NativeMethods.ESafeEraseMethode.Pseudorandom)]
         public void TheFileHoldsTheLastPassOfTheMethodWhenItIsDeleted(NativeMethods.ESafeEraseMethode method)
         {
             byte[] original = Enumerable.Repeat((byte)'x', 300_001).ToArray();

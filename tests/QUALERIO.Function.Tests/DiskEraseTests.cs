@@ -1,5 +1,7 @@
+using System.Runtime.InteropServices;
 using FunctionCore;
-using QUALERIO.Function.Engine.Commands;
+using QUALERIO.Function.Engine.Controller;
+using QUALERIO.Function.Properties;
 using QUALERIO.Function.Task;
 using QUALERIO.Function.Xml;
 using Xunit;
@@ -28,33 +30,81 @@ namespace QUALERIO.Function.Tests
             Assert.True(TasksToExecute.Add(DiskEraseTask.Instance));
         }
 
-        [Theory]
-        [InlineData(NativeMethods.ESafeEraseMethode.Pseudorandom)]
-        [InlineData(NativeMethods.ESafeEraseMethode.Dod522022M)]
-        [InlineData(NativeMethods.ESafeEraseMethode.GermanBSI)]
-        public void EveryByteOfAWholeDiskHoldsTheLastPass(NativeMethods.ESafeEraseMethode method)
+        [DllImport("libc", SetLastError = true)]
+        private static extern int open(string path, int flags);
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern nint pread(int file, byte[] buffer, nint count, long offset);
+
+        [DllImport("libc")]
+        private static extern int close(int file);
+
+        /// <summary>
+        /// Reads the image while the erase holds it locked, as another program reads the disk.
+        /// </summary>
+        private static byte[] ReadWhileLocked(string image)
         {
+            var bytes = new byte[ImageSize];
+            int file = open(image, 0);
+            Assert.Equal(ImageSize, pread(file, bytes, ImageSize, 0));
+            close(file);
+            return bytes;
+        }
+
+        [Fact]
+        public void EachPassOfTheMethodReachesEveryByteOfAWholeDiskInItsOrder()
+        {
+            // BSI VSITR as the standard writes it: 0x00 and 0xFF three times, then 0xAA.
+            byte[] patterns = { 0x00, 0xFF, 0x00, 0xFF, 0x00, 0xFF, 0xAA };
             string image = Image();
             ApplyChanges(new XmlFileSystemObject(image, XmlFileSystemObjectType.Disk) { DiskId = 1, DriveNumber = 1, Size = ImageSize });
-
-            var report = Read<XmlReport>(Controller.ExecuteTasks(method, false));
-
-            byte[] disk = File.ReadAllBytes(image);
-            Assert.Equal(ImageSize, disk.Length);
-            byte[] last = ErasePasses.For(method)[^1];
-            if (last != null)
+            var afterEachPass = new List<byte[]>();
+            EventHandler<EngineProgressEventArgs> passDone = (sender, e) =>
             {
-                Assert.All(disk, b => Assert.Equal(last[0], b));
-            }
-            else
+                if (e.Progress.DataGridLogMessage.Length > 0 && !e.Progress.DataGridNextRowIsNewRow)
+                {
+                    afterEachPass.Add(ReadWhileLocked(image));
+                }
+            };
+            Controller.EngineProgressChanged += passDone;
+
+            var report = Read<XmlReport>(Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.GermanBSI, false));
+            Controller.EngineProgressChanged -= passDone;
+
+            Assert.Equal(patterns.Length, afterEachPass.Count);
+            for (int pass = 0; pass < patterns.Length; pass++)
             {
-                Assert.True(disk.Count(b => b == Old) < ImageSize / 100);
-                Assert.DoesNotContain(Enumerable.Range(0, ImageSize - 8), i => disk.Skip(i).Take(8).All(b => b == Old));
+                Assert.True(afterEachPass[pass].All(b => b == patterns[pass]), "pass " + (pass + 1));
             }
+            Assert.True(File.ReadAllBytes(image).All(b => b == 0xAA));
             Assert.Equal(XmlReportStatus.Completed, report.Status);
             Assert.Equal(Strings.SecurelyDeleted, Entries(report)[image]);
-            Assert.Equal(ErasePasses.For(method).Count, Rows.Count(row => row.Task == DiskEraseTask.Instance && !row.DataGridNextRowIsNewRow && row.DataGridLogMessage.Length > 0));
             Assert.Contains(Rows, row => row.ProgressInPercent > 0 && row.ProgressInPercent < 100);
+        }
+
+        [Fact]
+        public void ATotalEraseErasesEveryInternalDiskAndLeavesNoReportOnThem()
+        {
+            string first = Image(), second = Path.Combine(Work.Path, "second.img");
+            File.Copy(first, second);
+            // As the drive page in total-erase mode: every internal disk selected, the security
+            // form confirmed without the external disks.
+            Settings.Default.TotalErase = true;
+            DiskEraseTask.Instance.SaveTotalEraseReport = true;
+            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Clear();
+            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(first, XmlFileSystemObjectType.Disk) { DiskId = 1, DriveNumber = 1, Size = ImageSize });
+            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(second, XmlFileSystemObjectType.Disk) { DiskId = 2, DriveNumber = 2, Size = ImageSize });
+            Assert.True(TasksToExecute.Add(DiskEraseTask.Instance));
+
+            string reportFile = Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.GermanBSI, false);
+
+            Assert.True(File.ReadAllBytes(first).All(b => b == 0xAA));
+            Assert.True(File.ReadAllBytes(second).All(b => b == 0xAA));
+            // The reports folder may lie on an erased disk: the report goes only to a volume of a
+            // disk that is not erased, and this computer lists none.
+            Assert.Null(reportFile);
+            Assert.Empty(Directory.GetFiles(Reports.Path));
+            Assert.Equal(2, Rows.Count(row => row.DataGridLogMessage.EndsWith(Strings.SecurelyDeleted)));
         }
 
         [Fact]

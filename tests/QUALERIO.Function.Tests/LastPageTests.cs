@@ -37,7 +37,10 @@ namespace QUALERIO.Function.Tests
         public void TheWriteSpeedIsMeasuredWhereAFileCanBeWritten()
         {
             string file = Path.Combine(Work.Path, "temp.dat");
-            Assert.True(ServiceInterface.GetMillisecondsForGigabyteDeletion(file) >= 0);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            long perGigabyte = ServiceInterface.GetMillisecondsForGigabyteDeletion(file);
+            // It writes 64 MB: a gigabyte takes 16 times as long.
+            Assert.InRange(perGigabyte, 1, (watch.ElapsedMilliseconds + 1) * 16);
             Assert.False(File.Exists(file));
             Assert.Equal(-1, ServiceInterface.GetMillisecondsForGigabyteDeletion(Path.Combine(Work.Path, "missing", "temp.dat")));
         }
