@@ -36,7 +36,12 @@ namespace QUALERIO.Function
                 return null;
             }
             string path = Path.Combine(driveRoot, "PEDeleteList" + Constants.DeleteListExtention());
-            Write(path, saveReport, new[] { new DeleteListTask { Id = DiskEraseTask.Instance.Id, Objects = offline } });
+            var task = new DeleteListTask
+            {
+                Id = DiskEraseTask.Instance.Id,
+                Objects = offline
+            };
+            Write(path, saveReport, new[] { task });
             return path;
         }
 
@@ -50,7 +55,12 @@ namespace QUALERIO.Function
 
         private static void Write(string path, bool saveReport, IEnumerable<DeleteListTask> tasks)
         {
-            var list = new DeleteList { SaveReport = saveReport, Method = Settings.Default.MethodForPE, Tasks = tasks.ToArray() };
+            var list = new DeleteList
+            {
+                SaveReport = saveReport,
+                Method = Settings.Default.MethodForPE,
+                Tasks = tasks.ToArray()
+            };
             using (var writer = new StreamWriter(path))
             {
                 new XmlSerializer(typeof(DeleteList)).Serialize(writer, list);
@@ -71,7 +81,17 @@ namespace QUALERIO.Function
                     list = (DeleteList)new XmlSerializer(typeof(DeleteList)).Deserialize(reader);
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is InvalidOperationException || ex is XmlException)
+            catch (IOException ex)
+            {
+                Helper.LogException(ex);
+                return false;
+            }
+            catch (InvalidOperationException ex)
+            {
+                Helper.LogException(ex);
+                return false;
+            }
+            catch (XmlException ex)
             {
                 Helper.LogException(ex);
                 return false;

@@ -116,18 +116,26 @@ namespace QUALERIO.Function
             // The last scan's report is the user's now: what leaves this scan deletes none.
             cachedReport = null;
             SynchronizationContext starter = SynchronizationContext.Current;
-            void OnStarter(Action action)
+            var thread = new Thread(() => Analyse(parameter, action => OnStarter(starter, action)));
+            thread.IsBackground = true;
+            thread.Name = "Analyser";
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Runs the action on the thread that started the analysis, where it has a context;
+        /// else at once.
+        /// </summary>
+        private static void OnStarter(SynchronizationContext starter, Action action)
+        {
+            if (starter != null)
             {
-                if (starter != null)
-                {
-                    starter.Post(_ => action(), null);
-                }
-                else
-                {
-                    action();
-                }
+                starter.Post(_ => action(), null);
             }
-            new Thread(() => Analyse(parameter, OnStarter)) { IsBackground = true, Name = "Analyser" }.Start();
+            else
+            {
+                action();
+            }
         }
 
         public static void CancelAnalyzeProcess() => _cancel = true;
@@ -135,29 +143,38 @@ namespace QUALERIO.Function
         private static void Analyse(AnalyserParameter parameter, Action<Action> onStarter)
         {
             DateTime start = DateTime.Now;
-            var steps = new List<(BaseTask Task, string Volume)>();
+            // The steps: first each kind of trace, then the free space of each fixed volume.
+            var traces = new List<BaseTask>();
             if (parameter.AnalyseForUndeletedInternetFiles)
             {
-                steps.AddRange(DeleteInternetFilesTask.Instance.ChildTasks.Select(task => (task, (string)null)));
+                traces.AddRange(DeleteInternetFilesTask.Instance.ChildTasks);
             }
             if (parameter.AnalyseForUndeletedWindowsAndAppFiles)
             {
-                steps.AddRange(DeleteWindowsAndAppFilesTask.Instance.ChildTasks.Select(task => (task, (string)null)));
+                traces.AddRange(DeleteWindowsAndAppFilesTask.Instance.ChildTasks);
             }
+            var fixedVolumes = new List<string>();
             if (parameter.AnalyseSettingForUnsafeDeletedFiles != null)
             {
-                steps.AddRange(DriveInfo.GetDrives().Where(drive => drive.DriveType == DriveType.Fixed && drive.IsReady).Select(drive => ((BaseTask)FreeSpaceWipingTask.Instance, drive.Name)));
+                fixedVolumes.AddRange(DriveInfo.GetDrives().Where(drive => drive.DriveType == DriveType.Fixed && drive.IsReady).Select(drive => drive.Name));
             }
+            int steps = traces.Count + fixedVolumes.Count;
             var found = new List<XmlAnalyserReportTask>();
             var foundTasks = new List<BaseTask>();
             var volumes = new List<XmlFileSystemObject>();
-            for (int step = 0; step < steps.Count && !_cancel; step++)
+            for (int step = 0; step < steps && !_cancel; step++)
             {
-                (BaseTask task, string volume) = steps[step];
+                BaseTask task = step < traces.Count ? traces[step] : FreeSpaceWipingTask.Instance;
+                string volume = step < traces.Count ? null : fixedVolumes[step - traces.Count];
                 var progress = new AnalyserProgressEventArgs
                 {
-                    ProgressInPercent = step * 100 / steps.Count,
-                    ScanProgress = new ScanProgressInfo { CurrentTaskText = task.Description, CurrentObjectName = volume ?? string.Empty, CurrentObjectGUID = volume == null ? task.Id : Guid.Empty }
+                    ProgressInPercent = step * 100 / steps,
+                    ScanProgress = new ScanProgressInfo
+                    {
+                        CurrentTaskText = task.Description,
+                        CurrentObjectName = volume ?? string.Empty,
+                        CurrentObjectGUID = volume == null ? task.Id : Guid.Empty
+                    }
                 };
                 onStarter(() => AnalyserReportingProgress?.Invoke(null, progress));
                 string[] objects;
@@ -173,7 +190,13 @@ namespace QUALERIO.Function
                     objects = free > 0 ? new[] { string.Format(Strings.UnsafeDeletedFilesIn, volume, free) } : Array.Empty<string>();
                     if (objects.Length > 0)
                     {
-                        volumes.Add(new XmlFileSystemObject { ObjectType = XmlFileSystemObjectType.Partition, ObjectName = volume.TrimEnd('\\', '/'), ObjectMnemonicName = volume, Size = free });
+                        volumes.Add(new XmlFileSystemObject
+                        {
+                            ObjectType = XmlFileSystemObjectType.Partition,
+                            ObjectName = volume.TrimEnd('\\', '/'),
+                            ObjectMnemonicName = volume,
+                            Size = free
+                        });
                     }
                 }
                 if (objects.Length > 0)
@@ -211,7 +234,11 @@ namespace QUALERIO.Function
                     TasksToExecute.IsAutomaticCreatedCollection = true;
                 }
                 cachedReport = new CachedReportInfo { FileNameOfReport = Path.GetFileName(file) };
-                _currentAnalyserResult = new AnalyserResult { State = cancelled ? AnalyserState.ScanCancelled : AnalyserState.ScanCompleted, ResultDisplayString = report.StatusString };
+                _currentAnalyserResult = new AnalyserResult
+                {
+                    State = cancelled ? AnalyserState.ScanCancelled : AnalyserState.ScanCompleted,
+                    ResultDisplayString = report.StatusString
+                };
                 AnalyserFinishedWorking?.Invoke(null, new AnalyserFinishedEventArgs { Result = _currentAnalyserResult });
                 if (!cancelled && parameter.DoCleanAfterAnalyse && TasksToExecute.Count > 0)
                 {

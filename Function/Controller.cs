@@ -31,10 +31,31 @@ namespace QUALERIO.Function
         /// <summary>
         /// Every task singleton, the children included.
         /// </summary>
-        internal static List<BaseTask> AllTasks() => typeof(Controller).Assembly.GetTypes()
-            .Where(type => typeof(BaseTask).IsAssignableFrom(type) && !type.IsAbstract)
-            .Select(type => type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null))
-            .OfType<BaseTask>().SelectMany(task => task.ChildTasks.Prepend(task)).Distinct().ToList();
+        internal static List<BaseTask> AllTasks()
+        {
+            var tasks = new List<BaseTask>();
+            foreach (Type type in typeof(Controller).Assembly.GetTypes())
+            {
+                if (!typeof(BaseTask).IsAssignableFrom(type) || type.IsAbstract)
+                {
+                    continue;
+                }
+                // Each task class offers its singleton as Instance.
+                var task = type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static)?.GetValue(null) as BaseTask;
+                if (task == null)
+                {
+                    continue;
+                }
+                foreach (BaseTask each in task.ChildTasks.Prepend(task))
+                {
+                    if (!tasks.Contains(each))
+                    {
+                        tasks.Add(each);
+                    }
+                }
+            }
+            return tasks;
+        }
 
         /// <summary>
         /// Runs the tasks marked for execution with the method, one log row per object, and writes
@@ -80,7 +101,11 @@ namespace QUALERIO.Function
                 Status = status,
                 StatusString = Strings.ResourceManager.GetString("Status" + status, Strings.Culture),
                 IsClean = TasksToExecute.IsAutomaticCreatedCollection,
-                XmlReportTask = tasks.Select(task => new XmlReportTask { Name = ReportName(task), XmlReportDeletedObject = run.EntriesOf(task).ToArray() }).ToArray()
+                XmlReportTask = tasks.Select(task => new XmlReportTask
+                {
+                    Name = ReportName(task),
+                    XmlReportDeletedObject = run.EntriesOf(task).ToArray()
+                }).ToArray()
             };
             report.Describe(start);
             // The report of a total erase goes to a drive that was not erased, if it is wanted.
@@ -107,7 +132,10 @@ namespace QUALERIO.Function
             {
                 EngineProgressChanged?.Invoke(null, new EngineProgressEventArgs(new EngineProgressEventArgs.EngineProgress
                 {
-                    DataGridLogMessage = string.Format(Strings.WouldBeDeleted, task.Name, task.XMLAnalyserReportObject.Length), DataGridNextRowIsNewRow = true, Result = true, ProgressInPercent = 100
+                    DataGridLogMessage = string.Format(Strings.WouldBeDeleted, task.Name, task.XMLAnalyserReportObject.Length),
+                    DataGridNextRowIsNewRow = true,
+                    Result = true,
+                    ProgressInPercent = 100
                 }));
             }
             report.StatusString = string.Format(Strings.AnalysisFound, report.XmlAnalyserReportTask.Sum(task => task.XMLAnalyserReportObject.Length), report.XmlAnalyserReportTask.Length);

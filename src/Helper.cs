@@ -37,7 +37,11 @@ namespace QUALERIO
                 return;
             }
             window.WindowStyle = WindowStyle.None;
-            var buttons = new StackPanel { Name = "WindowButtons", Orientation = Orientation.Horizontal };
+            var buttons = new StackPanel
+            {
+                Name = "WindowButtons",
+                Orientation = Orientation.Horizontal
+            };
             if (canMinimize)
             {
                 buttons.Children.Add(WindowButton("MinimizeButton", 0, Properties.Resources.Minimize));
@@ -59,7 +63,13 @@ namespace QUALERIO
             var titleBar = new DockPanel();
             DockPanel.SetDock(buttons, Dock.Right);
             titleBar.Children.Add(buttons);
-            titleBar.Children.Add(new TextBlock { Name = "WindowTitleTB", Text = string.IsNullOrEmpty(window.Title) ? MainWindow.ProductName : window.Title, Margin = new Thickness(8, 4, 8, 4), VerticalAlignment = VerticalAlignment.Center });
+            titleBar.Children.Add(new TextBlock
+            {
+                Name = "WindowTitleTB",
+                Text = string.IsNullOrEmpty(window.Title) ? MainWindow.ProductName : window.Title,
+                Margin = new Thickness(8, 4, 8, 4),
+                VerticalAlignment = VerticalAlignment.Center
+            });
             var root = new DockPanel { Name = "WindowRoot" };
             DockPanel.SetDock(titleBar, Dock.Top);
             root.Children.Add(titleBar);
@@ -74,20 +84,50 @@ namespace QUALERIO
             window.Content = root;
         }
 
-        private static Button WindowButton(string name, int frame, string toolTip) =>
-            new Button { Name = name, Style = (Style)Application.Current.FindResource(name + "Style"), ToolTip = toolTip, Content = new Image { Source = initSprite(4, "WindowSprite")[frame], Width = 16, Height = 16 } };
+        private static Button WindowButton(string name, int frame, string toolTip)
+        {
+            var image = new Image
+            {
+                Source = initSprite(4, "WindowSprite")[frame],
+                Width = 16,
+                Height = 16
+            };
+            return new Button
+            {
+                Name = name,
+                Style = (Style)Application.Current.FindResource(name + "Style"),
+                ToolTip = toolTip,
+                Content = image
+            };
+        }
 
         private static Button PageButton(string name, string style, object content) =>
-            new Button { Name = name, Style = (Style)Application.Current.FindResource(style), Content = content, MinWidth = 90, Margin = new Thickness(4) };
+            new Button
+            {
+                Name = name,
+                Style = (Style)Application.Current.FindResource(style),
+                Content = content,
+                MinWidth = 90,
+                Margin = new Thickness(4)
+            };
 
-        private static Image MenuImage(string frame) => new Image { Source = initSprite(3, "MenuSprite")[int.Parse(frame)], Width = 24, Height = 24 };
+        private static Image MenuImage(string frame) => new Image
+        {
+            Source = initSprite(3, "MenuSprite")[int.Parse(frame)],
+            Width = 24,
+            Height = 24
+        };
 
         /// <summary>
         /// The menu above the pages: home, the page's title, help, update and info.
         /// </summary>
         private static DockPanel MenuPanel()
         {
-            var panel = new DockPanel { Name = "TopPanel", Visibility = Visibility.Collapsed };
+            var panel = new DockPanel
+            {
+                Name = "TopPanel",
+                Visibility = Visibility.Collapsed
+            };
             DockPanel.SetDock(panel, Dock.Top);
             var right = new StackPanel { Orientation = Orientation.Horizontal };
             DockPanel.SetDock(right, Dock.Right);
@@ -98,7 +138,13 @@ namespace QUALERIO
             DockPanel.SetDock(home, Dock.Left);
             panel.Children.Add(right);
             panel.Children.Add(home);
-            panel.Children.Add(new TextBlock { Name = "TitleTB", FontSize = 18, Margin = new Thickness(8), VerticalAlignment = VerticalAlignment.Center });
+            panel.Children.Add(new TextBlock
+            {
+                Name = "TitleTB",
+                FontSize = 18,
+                Margin = new Thickness(8),
+                VerticalAlignment = VerticalAlignment.Center
+            });
             return panel;
         }
 
@@ -108,7 +154,12 @@ namespace QUALERIO
         /// </summary>
         private static StackPanel PageButtonPanel()
         {
-            var panel = new StackPanel { Name = "PageButtons", Orientation = Orientation.Horizontal, HorizontalAlignment = HorizontalAlignment.Right };
+            var panel = new StackPanel
+            {
+                Name = "PageButtons",
+                Orientation = Orientation.Horizontal,
+                HorizontalAlignment = HorizontalAlignment.Right
+            };
             DockPanel.SetDock(panel, Dock.Bottom);
             panel.Children.Add(PageButton("BackButton", "BackButtonStyle", Dictionaries.GalroVia.Back));
             panel.Children.Add(PageButton("NextButton", "NextButtonStyle", Dictionaries.GalroVia.Next));
@@ -245,23 +296,57 @@ namespace QUALERIO
         /// </summary>
         public static void setKachelImage(Button button, string resourceName)
         {
-            string tile = resourceName.Replace("Icon", string.Empty) switch
+            string tile;
+            switch (resourceName.Replace("Icon", string.Empty))
             {
-                "Analysis" => "Kachel_Analysis",
-                "DelFiles" => "Kachel_Del_files",
-                "DelBrowserData" => "Kachel_Del_Browserdata",
-                "DelWinProgData" => "Kachel_Del_win_prog_data",
-                "DelDrives" => "Kachel_Del_drives",
-                "DelFreeSpace" => "Kachel_Del_free_space",
-                _ => null
+                case "Analysis":
+                    tile = "Kachel_Analysis";
+                    break;
+                case "DelFiles":
+                    tile = "Kachel_Del_files";
+                    break;
+                case "DelBrowserData":
+                    tile = "Kachel_Del_Browserdata";
+                    break;
+                case "DelWinProgData":
+                    tile = "Kachel_Del_win_prog_data";
+                    break;
+                case "DelDrives":
+                    tile = "Kachel_Del_drives";
+                    break;
+                case "DelFreeSpace":
+                    tile = "Kachel_Del_free_space";
+                    break;
+                default:
+                    tile = null;
+                    break;
+            }
+            var content = new StackPanel
+            {
+                Width = 180,
+                Margin = new Thickness(8)
             };
-            var content = new StackPanel { Width = 180, Margin = new Thickness(8) };
-            content.Children.Add(new Image { Source = GetImageSource(resourceName), Width = 48, Height = 48 });
+            content.Children.Add(new Image
+            {
+                Source = GetImageSource(resourceName),
+                Width = 48,
+                Height = 48
+            });
             string heading = tile == null ? (resourceName == "SettingsIcon" ? PageStrings.Settings : resourceName == "ReportIcon" ? PageStrings.Reports : PageStrings.Update_Info) : PageStrings.ResourceManager.GetString(tile + "_Header");
-            content.Children.Add(new TextBlock { Text = heading, FontWeight = FontWeights.Bold, TextAlignment = TextAlignment.Center });
+            content.Children.Add(new TextBlock
+            {
+                Text = heading,
+                FontWeight = FontWeights.Bold,
+                TextAlignment = TextAlignment.Center
+            });
             if (tile != null)
             {
-                content.Children.Add(new TextBlock { Text = PageStrings.ResourceManager.GetString(tile), TextWrapping = TextWrapping.Wrap, TextAlignment = TextAlignment.Center });
+                content.Children.Add(new TextBlock
+                {
+                    Text = PageStrings.ResourceManager.GetString(tile),
+                    TextWrapping = TextWrapping.Wrap,
+                    TextAlignment = TextAlignment.Center
+                });
             }
             button.Content = content;
         }
@@ -273,20 +358,24 @@ namespace QUALERIO
         public static List<T> GetVisualChildCollection<T>(object parent) where T : Visual
         {
             var found = new List<T>();
-            void Collect(DependencyObject element)
-            {
-                for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
-                {
-                    DependencyObject child = VisualTreeHelper.GetChild(element, i);
-                    if (child is T match)
-                    {
-                        found.Add(match);
-                    }
-                    Collect(child);
-                }
-            }
-            Collect((DependencyObject)parent);
+            CollectVisualChildren((DependencyObject)parent, found);
             return found;
+        }
+
+        /// <summary>
+        /// Adds every element of type T below the element, depth first.
+        /// </summary>
+        private static void CollectVisualChildren<T>(DependencyObject element, List<T> found) where T : Visual
+        {
+            for (int i = 0; i < VisualTreeHelper.GetChildrenCount(element); i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(element, i);
+                if (child is T match)
+                {
+                    found.Add(match);
+                }
+                CollectVisualChildren(child, found);
+            }
         }
 
         public static T FindVisualParent<T>(DependencyObject child) where T : DependencyObject

@@ -217,7 +217,12 @@ namespace QUALERIO
         /// </summary>
         public void SaveReport()
         {
-            var dialog = new Microsoft.Win32.SaveFileDialog { FileName = Path.GetFileName(_reportFile), DefaultExt = ".xml", Filter = "XML|*.xml" };
+            var dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = Path.GetFileName(_reportFile),
+                DefaultExt = ".xml",
+                Filter = "XML|*.xml"
+            };
             if (_reportFile != null && dialog.ShowDialog() == true)
             {
                 File.Copy(_reportFile, dialog.FileName, true);

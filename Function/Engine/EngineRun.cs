@@ -18,11 +18,16 @@ namespace QUALERIO.Function.Engine
     {
         private readonly Dictionary<BaseTask, List<XmlReportDeletedObject>> _entries = new Dictionary<BaseTask, List<XmlReportDeletedObject>>();
         private readonly Action<EngineProgressEventArgs.EngineProgress> _progress;
+        // The targets of all tasks, those done, and the part of the one in hand.
         private readonly int _objectCount;
         private int _objectsDone;
         private double _targetPart;
+        // Set by Stop on the GUI's thread, read by the run's.
         private volatile bool _cancelled;
 
+        /// <summary>
+        /// A run with the method's passes over objectCount targets; progress hears of each row.
+        /// </summary>
         internal EngineRun(NativeMethods.ESafeEraseMethode method, int objectCount, Action<EngineProgressEventArgs.EngineProgress> progress)
         {
             Method = method;
@@ -37,10 +42,16 @@ namespace QUALERIO.Function.Engine
 
         internal int ErrorCount { get; private set; }
 
+        /// <summary>
+        /// True once the user stopped the run: every step ends after the piece it writes.
+        /// </summary>
         internal bool Cancelled => _cancelled;
 
         internal void Cancel() => _cancelled = true;
 
+        /// <summary>
+        /// The report entries of a task, made on first use.
+        /// </summary>
         internal List<XmlReportDeletedObject> EntriesOf(BaseTask task)
         {
             if (!_entries.TryGetValue(task, out List<XmlReportDeletedObject> entries))
@@ -56,7 +67,11 @@ namespace QUALERIO.Function.Engine
         /// </summary>
         internal void Report(BaseTask task, string objectName, bool ok, string message)
         {
-            EntriesOf(task).Add(new XmlReportDeletedObject { ObjectName = XmlReportHeader.ObjectName(objectName), AdditionalMessage = message });
+            EntriesOf(task).Add(new XmlReportDeletedObject
+            {
+                ObjectName = XmlReportHeader.ObjectName(objectName),
+                AdditionalMessage = message
+            });
             if (!ok)
             {
                 ErrorCount++;
@@ -164,6 +179,9 @@ namespace QUALERIO.Function.Engine
             }
         }
 
+        /// <summary>
+        /// Erases one file, with its entry of the report.
+        /// </summary>
         private void EraseFileReported(BaseTask task, string path)
         {
             try
@@ -179,7 +197,11 @@ namespace QUALERIO.Function.Engine
                     Report(task, path, true, Strings.SecurelyDeleted);
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (IOException ex)
+            {
+                Report(task, path, false, ex.Message);
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 Report(task, path, false, ex.Message);
             }
@@ -205,6 +227,7 @@ namespace QUALERIO.Function.Engine
                     }
                     else if (Directory.Exists(entry))
                     {
+                        // A link to a folder goes; what it points to stays.
                         Directory.Delete(entry);
                     }
                     else
@@ -218,12 +241,19 @@ namespace QUALERIO.Function.Engine
                     Report(task, folder, true, Strings.SecurelyDeleted);
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (IOException ex)
+            {
+                Report(task, folder, false, ex.Message);
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 Report(task, folder, false, ex.Message);
             }
         }
 
+        /// <summary>
+        /// Deletes a registry key, or only its values and subkeys where the key itself stays.
+        /// </summary>
         private void DeleteRegistryKey(BaseTask task, XmlFileSystemObject target)
         {
             string path = target.ObjectPath.TrimEnd('\\');

@@ -92,12 +92,23 @@ namespace FunctionCore
         }
 
         /// <summary>
-        /// Adds files and folders by their paths.
+        /// True for a task that erases whole volumes: the paths the shell hands over name them by
+        /// their root folders.
         /// </summary>
-        public virtual void AddObjectNamesToSelectedObjects(string[] objectNames)
+        protected virtual bool ErasesVolumes => false;
+
+        /// <summary>
+        /// Adds files and folders by their paths, or the volumes they name.
+        /// </summary>
+        public void AddObjectNamesToSelectedObjects(string[] objectNames)
         {
             foreach (string name in objectNames.Where(name => !string.IsNullOrEmpty(name)))
             {
+                if (ErasesVolumes)
+                {
+                    UserSelectedFileSystemObjects.Add(ManagedMethods.VolumeOf(name));
+                    continue;
+                }
                 var target = new XmlFileSystemObject(name, XmlFileSystemObjectType.File);
                 if (Directory.Exists(target.LocalPath))
                 {

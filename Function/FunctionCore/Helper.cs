@@ -89,7 +89,12 @@ namespace FunctionCore
         {
             try
             {
-                var options = new EnumerationOptions { RecurseSubdirectories = !onlyTopLevel, IgnoreInaccessible = true, AttributesToSkip = 0 };
+                var options = new EnumerationOptions
+                {
+                    RecurseSubdirectories = !onlyTopLevel,
+                    IgnoreInaccessible = true,
+                    AttributesToSkip = 0
+                };
                 return new DirectoryInfo(path).EnumerateFiles("*", options).Sum(file => file.Length);
             }
             catch (IOException)

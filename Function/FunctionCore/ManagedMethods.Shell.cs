@@ -61,8 +61,16 @@ namespace FunctionCore
         internal static XmlFileSystemObject VolumeOf(string path)
         {
             string root = Path.GetPathRoot(path);
-            return GetDrivesAndRegions(false, true, false, false).FirstOrDefault(o => string.Equals(o.ObjectMnemonicName, root, StringComparison.OrdinalIgnoreCase))
-                ?? new XmlFileSystemObject(@"\\.\" + root.TrimEnd('\\'), XmlFileSystemObjectType.Volume) { ObjectName = root.TrimEnd('\\'), ObjectMnemonicName = root };
+            XmlFileSystemObject listed = GetDrivesAndRegions(false, true, false, false).FirstOrDefault(o => string.Equals(o.ObjectMnemonicName, root, StringComparison.OrdinalIgnoreCase));
+            if (listed != null)
+            {
+                return listed;
+            }
+            return new XmlFileSystemObject(@"\\.\" + root.TrimEnd('\\'), XmlFileSystemObjectType.Volume)
+            {
+                ObjectName = root.TrimEnd('\\'),
+                ObjectMnemonicName = root
+            };
         }
     }
 }

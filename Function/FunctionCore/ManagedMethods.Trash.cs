@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Security.Principal;
 
 namespace FunctionCore
@@ -19,12 +19,28 @@ namespace FunctionCore
                 return Array.Empty<string>();
             }
             string sid = WindowsIdentity.GetCurrent().User?.Value;
-            return DriveInfo.GetDrives().Where(drive => drive.DriveType == DriveType.Fixed && drive.IsReady)
-                .Select(drive => Path.Combine(drive.RootDirectory.FullName, "$Recycle.Bin", sid))
-                .Where(Directory.Exists)
-                .SelectMany(Directory.GetFileSystemEntries)
-                .Where(entry => Path.GetFileName(entry).StartsWith("$R", StringComparison.OrdinalIgnoreCase) || (withInfoFiles && Path.GetFileName(entry).StartsWith("$I", StringComparison.OrdinalIgnoreCase)))
-                .ToArray();
+            var entries = new List<string>();
+            foreach (DriveInfo drive in DriveInfo.GetDrives())
+            {
+                if (drive.DriveType != DriveType.Fixed || !drive.IsReady)
+                {
+                    continue;
+                }
+                string bin = Path.Combine(drive.RootDirectory.FullName, "$Recycle.Bin", sid);
+                if (!Directory.Exists(bin))
+                {
+                    continue;
+                }
+                foreach (string entry in Directory.GetFileSystemEntries(bin))
+                {
+                    string name = Path.GetFileName(entry);
+                    if (name.StartsWith("$R", StringComparison.OrdinalIgnoreCase) || (withInfoFiles && name.StartsWith("$I", StringComparison.OrdinalIgnoreCase)))
+                    {
+                        entries.Add(entry);
+                    }
+                }
+            }
+            return entries.ToArray();
         }
     }
 }

@@ -16,7 +16,12 @@ namespace FunctionCore
         {
             ServiceInterface.WriteToLog("CheckForRegistration " + productName + (afterRegistrationWizard ? " after the registration wizard" : ""));
             LicenceAnswer answer = LicenceServer.Check(productName, Constants.AssemblyFileVersion);
-            return new RegistrationInfo { pbCanContinue = answer.CanContinue, pbIsTrial = answer.IsTrial, lbTrialDaysLeft = answer.TrialDaysLeft };
+            return new RegistrationInfo
+            {
+                pbCanContinue = answer.CanContinue,
+                pbIsTrial = answer.IsTrial,
+                lbTrialDaysLeft = answer.TrialDaysLeft
+            };
         }
 
         /// <summary>
@@ -33,7 +38,7 @@ namespace FunctionCore
         /// </summary>
         public static bool CheckForUpdates(int mode, bool silent, out bool updateAvailable, out bool upgradeAvailable)
         {
-            (updateAvailable, upgradeAvailable) = UpdateServer.Query(QUALERIO.Function.Strings.ProductName, Constants.AssemblyFileVersion);
+            UpdateServer.Query(QUALERIO.Function.Strings.ProductName, Constants.AssemblyFileVersion, out updateAvailable, out upgradeAvailable);
             ServiceInterface.WriteToLog("CheckForUpdates: update " + updateAvailable + ", upgrade " + upgradeAvailable);
             return true;
         }

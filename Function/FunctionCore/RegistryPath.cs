@@ -15,14 +15,29 @@ namespace FunctionCore
                 return null;
             }
             string[] parts = path.TrimEnd('\\').Split(new[] { '\\' }, 2);
-            RegistryKey hive = parts[0].ToUpperInvariant() switch
+            RegistryKey hive;
+            switch (parts[0].ToUpperInvariant())
             {
-                "HKEY_CURRENT_USER" or "HKCU" => Registry.CurrentUser,
-                "HKEY_LOCAL_MACHINE" or "HKLM" => Registry.LocalMachine,
-                "HKEY_CLASSES_ROOT" or "HKCR" => Registry.ClassesRoot,
-                "HKEY_USERS" or "HKU" => Registry.Users,
-                _ => null
-            };
+                case "HKEY_CURRENT_USER":
+                case "HKCU":
+                    hive = Registry.CurrentUser;
+                    break;
+                case "HKEY_LOCAL_MACHINE":
+                case "HKLM":
+                    hive = Registry.LocalMachine;
+                    break;
+                case "HKEY_CLASSES_ROOT":
+                case "HKCR":
+                    hive = Registry.ClassesRoot;
+                    break;
+                case "HKEY_USERS":
+                case "HKU":
+                    hive = Registry.Users;
+                    break;
+                default:
+                    hive = null;
+                    break;
+            }
             return hive == null || parts.Length < 2 ? hive : hive.OpenSubKey(parts[1], writable);
         }
     }

@@ -17,7 +17,12 @@ namespace FunctionCore
                 File.Copy(source, target, true);
                 return true;
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (IOException ex)
+            {
+                Helper.LogException(ex);
+                return false;
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 Helper.LogException(ex);
                 return false;

@@ -25,7 +25,12 @@ namespace FunctionCore
                 }
                 return watch.ElapsedMilliseconds * (1L << 30) / MeasuredBytes;
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (IOException ex)
+            {
+                Helper.LogException(ex);
+                return -1;
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 Helper.LogException(ex);
                 return -1;

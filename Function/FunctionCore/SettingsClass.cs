@@ -68,7 +68,17 @@ namespace FunctionCore
             {
                 return Registry.GetValue(key, valueName, string.Empty)?.ToString() ?? string.Empty;
             }
-            catch (Exception ex) when (ex is SecurityException || ex is IOException || ex is ArgumentException)
+            catch (SecurityException ex)
+            {
+                Helper.LogException(ex);
+                return string.Empty;
+            }
+            catch (IOException ex)
+            {
+                Helper.LogException(ex);
+                return string.Empty;
+            }
+            catch (ArgumentException ex)
             {
                 Helper.LogException(ex);
                 return string.Empty;
@@ -86,7 +96,15 @@ namespace FunctionCore
             {
                 Registry.SetValue(SettingsPath, valueName, valueData);
             }
-            catch (Exception ex) when (ex is SecurityException || ex is UnauthorizedAccessException || ex is ArgumentException)
+            catch (SecurityException ex)
+            {
+                Helper.LogException(ex);
+            }
+            catch (UnauthorizedAccessException ex)
+            {
+                Helper.LogException(ex);
+            }
+            catch (ArgumentException ex)
             {
                 Helper.LogException(ex);
             }

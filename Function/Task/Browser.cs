@@ -44,7 +44,14 @@ namespace QUALERIO.Function.Task
         /// <summary>
         /// The program as Windows registers it (App Paths), or null.
         /// </summary>
-        private string ProgramPath => SettingsClass.ReadFromRegistry(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + _executable, string.Empty, false) is string path && File.Exists(path.Trim('"')) ? path.Trim('"') : null;
+        private string ProgramPath
+        {
+            get
+            {
+                string path = SettingsClass.ReadFromRegistry(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\" + _executable, string.Empty, false).Trim('"');
+                return File.Exists(path) ? path : null;
+            }
+        }
 
         /// <summary>
         /// The folders of every profile of the current user, in the roaming and in the local
@@ -52,7 +59,8 @@ namespace QUALERIO.Function.Task
         /// </summary>
         internal IEnumerable<string> Profiles()
         {
-            var roots = new[] { Environment.SpecialFolder.ApplicationData, Environment.SpecialFolder.LocalApplicationData }.Select(Environment.GetFolderPath).Where(root => root.Length > 0).Distinct();
+            var roots = new[] { Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) }
+                .Where(root => root.Length > 0).Distinct();
             return roots.SelectMany(root => _profileFolders.Select(folder => Path.Combine(root, Path.Combine(folder))))
                 .SelectMany(path => new XmlFileSystemObject(path, XmlFileSystemObjectType.Directory).Expand())
                 .Where(path => !Path.GetFileName(path).Equals("System Profile", StringComparison.OrdinalIgnoreCase))

@@ -55,7 +55,20 @@ namespace QUALERIO.Function.Task
             get
             {
                 var installed = new Dictionary<string, bool>();
-                return base.ChildTasks.Where(child => installed.TryGetValue(child.ProgramName, out bool known) ? known : installed[child.ProgramName] = child.ProgramIsInstalled).ToList();
+                var children = new List<BaseTask>();
+                foreach (BaseTask child in base.ChildTasks)
+                {
+                    if (!installed.TryGetValue(child.ProgramName, out bool isInstalled))
+                    {
+                        isInstalled = child.ProgramIsInstalled;
+                        installed[child.ProgramName] = isInstalled;
+                    }
+                    if (isInstalled)
+                    {
+                        children.Add(child);
+                    }
+                }
+                return children;
             }
         }
 

@@ -28,7 +28,12 @@ namespace QUALERIO.Function.Task
             {
                 return EraseFile.Erase(toDelete.FileName, ErasePasses.For(SettingsClass.StdMethod), () => false);
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            catch (IOException ex)
+            {
+                Helper.LogException(ex);
+                return false;
+            }
+            catch (UnauthorizedAccessException ex)
             {
                 Helper.LogException(ex);
                 return false;

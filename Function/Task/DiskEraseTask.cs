@@ -19,16 +19,7 @@ namespace QUALERIO.Function.Task
 
         public static DiskEraseTask Instance { get; } = new DiskEraseTask();
 
-        /// <summary>
-        /// Adds the volumes the shell hands over by their root folders.
-        /// </summary>
-        public override void AddObjectNamesToSelectedObjects(string[] objectNames)
-        {
-            foreach (string name in objectNames)
-            {
-                UserSelectedFileSystemObjects.Add(ManagedMethods.VolumeOf(name));
-            }
-        }
+        protected override bool ErasesVolumes => true;
 
         internal override void Execute(EngineRun run) => EraseDisk.EraseAll(run, this);
     }

@@ -32,16 +32,7 @@ namespace QUALERIO.Function.Task
             EraseMFTRecords = Settings.Default.EraseMFT
         };
 
-        /// <summary>
-        /// Adds the volumes the shell hands over by their root folders.
-        /// </summary>
-        public override void AddObjectNamesToSelectedObjects(string[] objectNames)
-        {
-            foreach (string name in objectNames)
-            {
-                UserSelectedFileSystemObjects.Add(ManagedMethods.VolumeOf(name));
-            }
-        }
+        protected override bool ErasesVolumes => true;
 
         public bool ContainsUserSelectedObjectOfType(XmlFileSystemObjectType objectType, XmlDiskType diskType) =>
             UserSelectedFileSystemObjects.Any(target => target.ObjectType == objectType && target.DiskType == diskType);
@@ -71,7 +62,11 @@ namespace QUALERIO.Function.Task
                         run.Report(this, root, true, Strings.FreeSpaceErased);
                     }
                 }
-                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                catch (IOException ex)
+                {
+                    run.Report(this, root, false, ex.Message);
+                }
+                catch (UnauthorizedAccessException ex)
                 {
                     run.Report(this, root, false, ex.Message);
                 }

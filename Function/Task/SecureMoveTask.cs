@@ -35,7 +35,12 @@ namespace QUALERIO.Function.Task
                 {
                     Copy(from, Path.Combine(Helper.ToLocalPath(TargetForFileMove), Path.GetFileName(from)));
                 }
-                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                catch (IOException ex)
+                {
+                    run.Report(this, from, false, ex.Message);
+                    continue;
+                }
+                catch (UnauthorizedAccessException ex)
                 {
                     run.Report(this, from, false, ex.Message);
                     continue;

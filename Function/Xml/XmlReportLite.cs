@@ -42,7 +42,15 @@ namespace QUALERIO.Function.Xml
                 {
                     reports.Add(Read(file));
                 }
-                catch (Exception ex) when (ex is InvalidOperationException || ex is XmlException || ex is IOException)
+                catch (InvalidOperationException ex)
+                {
+                    FunctionCore.ServiceInterface.WriteToLog("No report: " + file + ": " + ex.Message);
+                }
+                catch (XmlException ex)
+                {
+                    FunctionCore.ServiceInterface.WriteToLog("No report: " + file + ": " + ex.Message);
+                }
+                catch (IOException ex)
                 {
                     FunctionCore.ServiceInterface.WriteToLog("No report: " + file + ": " + ex.Message);
                 }
@@ -63,14 +71,20 @@ namespace QUALERIO.Function.Xml
                     var analysis = (XmlAnalyserReport)new XmlSerializer(typeof(XmlAnalyserReport)).Deserialize(reader);
                     return new XmlReportLite
                     {
-                        FileName = file, CreationDate = analysis.StartTime, ReportStatus = XmlReportStatus.Completed, IsAnalyse = true,
+                        FileName = file,
+                        CreationDate = analysis.StartTime,
+                        ReportStatus = XmlReportStatus.Completed,
+                        IsAnalyse = true,
                         XmlReportTasks = (analysis.XmlAnalyserReportTask ?? Array.Empty<XmlAnalyserReportTask>()).Select(task => task.Name).ToArray()
                     };
                 }
                 var report = (XmlReport)new XmlSerializer(typeof(XmlReport)).Deserialize(reader);
                 return new XmlReportLite
                 {
-                    FileName = file, CreationDate = report.StartTime, ReportStatus = report.Status, IsClean = report.IsClean,
+                    FileName = file,
+                    CreationDate = report.StartTime,
+                    ReportStatus = report.Status,
+                    IsClean = report.IsClean,
                     XmlReportTasks = (report.XmlReportTask ?? Array.Empty<XmlReportTask>()).Select(task => task.Name).ToArray()
                 };
             }

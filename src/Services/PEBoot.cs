@@ -63,7 +63,7 @@ namespace QUALERIO.Services
                 step(PageStrings.FinishedBoot);
                 return true;
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is InvalidOperationException || ex is Win32Exception || ex is System.Collections.Generic.KeyNotFoundException)
+            catch (Exception ex)
             {
                 Helper.LogException(ex);
                 return false;
@@ -91,7 +91,12 @@ namespace QUALERIO.Services
 
         private static string Run(string program, string arguments, bool mustSucceed = true)
         {
-            var start = new ProcessStartInfo(program, arguments) { UseShellExecute = false, CreateNoWindow = true, RedirectStandardOutput = true };
+            var start = new ProcessStartInfo(program, arguments)
+            {
+                UseShellExecute = false,
+                CreateNoWindow = true,
+                RedirectStandardOutput = true
+            };
             using (Process process = Process.Start(start))
             {
                 string output = process.StandardOutput.ReadToEnd();

@@ -87,35 +87,42 @@ namespace ClosedXML.Report
             int first = range.RangeAddress.FirstAddress.RowNumber, last = range.RangeAddress.LastAddress.RowNumber;
             int innerFirst = inner?.Ranges.First().RangeAddress.FirstAddress.RowNumber ?? 0, innerLast = inner?.Ranges.First().RangeAddress.LastAddress.RowNumber ?? -1;
             string innerList = inner?.Name.Substring(inner.Name.IndexOf('_') + 1);
-            var rows = new List<(int Template, object Item)>();
+            // Each row written: the template row it copies, and the element that fills it.
+            var templateRows = new List<int>();
+            var rowItems = new List<object>();
             foreach (object item in items)
             {
                 for (int row = first; row <= last; row++)
                 {
                     if (row < innerFirst || row > innerLast)
                     {
-                        rows.Add((row, item));
+                        templateRows.Add(row);
+                        rowItems.Add(item);
                     }
                     else if (row == innerFirst && Property(item, innerList) is IEnumerable innerItems)
                     {
                         foreach (object innerItem in innerItems)
                         {
-                            rows.AddRange(Enumerable.Range(innerFirst, innerLast - innerFirst + 1).Select(innerRow => (innerRow, innerItem)));
+                            for (int innerRow = innerFirst; innerRow <= innerLast; innerRow++)
+                            {
+                                templateRows.Add(innerRow);
+                                rowItems.Add(innerItem);
+                            }
                         }
                     }
                 }
             }
-            if (rows.Count > 0)
+            if (templateRows.Count > 0)
             {
-                sheet.Row(last).InsertRowsBelow(rows.Count);
+                sheet.Row(last).InsertRowsBelow(templateRows.Count);
             }
-            for (int i = 0; i < rows.Count; i++)
+            for (int i = 0; i < templateRows.Count; i++)
             {
                 IXLRow target = sheet.Row(last + 1 + i);
-                sheet.Row(rows[i].Template).CopyTo(target);
+                sheet.Row(templateRows[i]).CopyTo(target);
                 foreach (IXLCell cell in target.CellsUsed())
                 {
-                    Fill(cell, rows[i].Item, errors);
+                    Fill(cell, rowItems[i], errors);
                 }
             }
             sheet.Rows(first, last).Delete();

@@ -4,18 +4,23 @@ namespace MakerServers
 {
     public sealed class LicenceAnswer
     {
-        public bool CanContinue { get; init; }
+        public bool CanContinue { get; set; }
 
-        public bool IsTrial { get; init; }
+        public bool IsTrial { get; set; }
 
-        public int TrialDaysLeft { get; init; }
+        public int TrialDaysLeft { get; set; }
     }
 
     public static class LicenceServer
     {
         public static LicenceAnswer Check(string productName, string version)
         {
-            return new LicenceAnswer { CanContinue = false, IsTrial = false, TrialDaysLeft = 0 };
+            return new LicenceAnswer
+            {
+                CanContinue = false,
+                IsTrial = false,
+                TrialDaysLeft = 0
+            };
         }
     }
 }

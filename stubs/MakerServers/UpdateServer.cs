@@ -7,9 +7,10 @@ namespace MakerServers
         /// <summary>
         /// Whether a newer build of this version (update) or a newer version (upgrade) exists.
         /// </summary>
-        public static (bool Update, bool Upgrade) Query(string productName, string version)
+        public static void Query(string productName, string version, out bool update, out bool upgrade)
         {
-            return (false, false);
+            update = false;
+            upgrade = false;
         }
     }
 }

@@ -9,19 +9,20 @@ namespace QUALERIO.Function.Tests
     public class DeleteFilesFoldersTests : EngineFixture
     {
         /// <summary>
-        /// Queues the rows as DelFilesPage.ApplyChanges does: the row's folder and name joined
-        /// with "\", its type and size.
+        /// Queues the rows of files and folders as DelFilesPage.ApplyChanges does: the row's
+        /// folder and name joined with "\", its type and size.
         /// </summary>
-        private static bool ApplyChanges(params (string Path, XmlFileSystemObjectType Type)[] rows)
+        private static bool ApplyChanges(params string[] rows)
         {
             DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Clear();
-            foreach (var row in rows)
+            foreach (string row in rows)
             {
+                bool folder = Directory.Exists(row);
                 DeleteFilesFoldersTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject
                 {
-                    ObjectType = row.Type,
-                    ObjectPath = Path.GetDirectoryName(row.Path) + "\\" + Path.GetFileName(row.Path),
-                    Size = row.Type == XmlFileSystemObjectType.File ? new FileInfo(row.Path).Length : Helper.GetDirectorySize(row.Path, false)
+                    ObjectType = folder ? XmlFileSystemObjectType.Folder : XmlFileSystemObjectType.File,
+                    ObjectPath = Path.GetDirectoryName(row) + "\\" + Path.GetFileName(row),
+                    Size = folder ? Helper.GetDirectorySize(row, false) : new FileInfo(row).Length
                 });
             }
             return TasksToExecute.Add(DeleteFilesFoldersTask.Instance);
@@ -36,7 +37,7 @@ namespace QUALERIO.Function.Tests
             string d = Work.File("folder/sub/deeper/d.txt", "secret d");
             string folder = Path.Combine(Work.Path, "folder");
 
-            Assert.True(ApplyChanges((a, XmlFileSystemObjectType.File), (b, XmlFileSystemObjectType.File), (folder, XmlFileSystemObjectType.Folder)));
+            Assert.True(ApplyChanges(a, b, folder));
             string reportFile = Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.DoDShort, false);
 
             Assert.Empty(Directory.GetFileSystemEntries(Work.Path));
@@ -63,7 +64,7 @@ namespace QUALERIO.Function.Tests
             string link = Path.Combine(Work.Path, "link.bin");
             TempFolder.HardLink(file, link);
 
-            Assert.True(ApplyChanges((file, XmlFileSystemObjectType.File)));
+            Assert.True(ApplyChanges(file));
             Controller.ExecuteTasks(method, false);
 
             Assert.False(File.Exists(file));
@@ -87,7 +88,7 @@ namespace QUALERIO.Function.Tests
         {
             string kept = Work.File("kept.txt", "data");
             string missing = Work.File("missing.txt", "data");
-            Assert.True(ApplyChanges((missing, XmlFileSystemObjectType.File), (kept, XmlFileSystemObjectType.File)));
+            Assert.True(ApplyChanges(missing, kept));
             File.Delete(missing);
 
             var report = Read<XmlReport>(Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.Pseudorandom, false));
@@ -112,7 +113,7 @@ namespace QUALERIO.Function.Tests
             }
             Assert.Equal(0, TasksToExecute.Count);
 
-            Assert.True(ApplyChanges((Work.File("a.txt", "a"), XmlFileSystemObjectType.File)));
+            Assert.True(ApplyChanges(Work.File("a.txt", "a")));
             Assert.Equal(1, TasksToExecute.Count);
         }
     }

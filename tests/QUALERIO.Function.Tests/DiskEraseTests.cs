@@ -57,7 +57,12 @@ namespace QUALERIO.Function.Tests
             // BSI VSITR as the standard writes it: 0x00 and 0xFF three times, then 0xAA.
             byte[] patterns = { 0x00, 0xFF, 0x00, 0xFF, 0x00, 0xFF, 0xAA };
             string image = Image();
-            ApplyChanges(new XmlFileSystemObject(image, XmlFileSystemObjectType.Disk) { DiskId = 1, DriveNumber = 1, Size = ImageSize });
+            ApplyChanges(new XmlFileSystemObject(image, XmlFileSystemObjectType.Disk)
+            {
+                DiskId = 1,
+                DriveNumber = 1,
+                Size = ImageSize
+            });
             var afterEachPass = new List<byte[]>();
             EventHandler<EngineProgressEventArgs> passDone = (sender, e) =>
             {
@@ -92,8 +97,18 @@ namespace QUALERIO.Function.Tests
             Settings.Default.TotalErase = true;
             DiskEraseTask.Instance.SaveTotalEraseReport = true;
             DiskEraseTask.Instance.UserSelectedFileSystemObjects.Clear();
-            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(first, XmlFileSystemObjectType.Disk) { DiskId = 1, DriveNumber = 1, Size = ImageSize });
-            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(second, XmlFileSystemObjectType.Disk) { DiskId = 2, DriveNumber = 2, Size = ImageSize });
+            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(first, XmlFileSystemObjectType.Disk)
+            {
+                DiskId = 1,
+                DriveNumber = 1,
+                Size = ImageSize
+            });
+            DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(new XmlFileSystemObject(second, XmlFileSystemObjectType.Disk)
+            {
+                DiskId = 2,
+                DriveNumber = 2,
+                Size = ImageSize
+            });
             Assert.True(TasksToExecute.Add(DiskEraseTask.Instance));
 
             string reportFile = Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.GermanBSI, false);
@@ -112,7 +127,12 @@ namespace QUALERIO.Function.Tests
         {
             string image = Image();
             const int offset = 256 * 1024, size = 512 * 1024;
-            ApplyChanges(new XmlFileSystemObject(image, XmlFileSystemObjectType.Partition) { DiskId = 1, Offset = offset, Size = size });
+            ApplyChanges(new XmlFileSystemObject(image, XmlFileSystemObjectType.Partition)
+            {
+                DiskId = 1,
+                Offset = offset,
+                Size = size
+            });
 
             Controller.ExecuteTasks(NativeMethods.ESafeEraseMethode.GermanBSI, false);
 

@@ -33,7 +33,13 @@ namespace QUALERIO.Function.Tests
         /// <summary>
         /// The volume as the drive list hands it to DelFreeSpacePage.
         /// </summary>
-        public XmlFileSystemObject AsPartition => new XmlFileSystemObject { ObjectType = XmlFileSystemObjectType.Partition, ObjectName = "ext2", ObjectMnemonicName = Root, Size = 2 << 20 };
+        public XmlFileSystemObject AsPartition => new XmlFileSystemObject
+        {
+            ObjectType = XmlFileSystemObjectType.Partition,
+            ObjectName = "ext2",
+            ObjectMnemonicName = Root,
+            Size = 2 << 20
+        };
 
         public void Mount()
         {

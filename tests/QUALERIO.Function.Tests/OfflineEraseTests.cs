@@ -14,7 +14,16 @@ namespace QUALERIO.Function.Tests
         {
             string image = Path.Combine(Work.Path, "system.img");
             File.WriteAllBytes(image, Enumerable.Repeat((byte)0x5A, 1 << 16).ToArray());
-            var system = new XmlFileSystemObject(image, XmlFileSystemObjectType.Partition) { DiskId = 0, Offset = 0, Size = 1 << 16, ObjectName = "C:", ObjectMnemonicName = @"C:\", IsSystemDrive = true, IsOnlyDestructableOffline = true };
+            var system = new XmlFileSystemObject(image, XmlFileSystemObjectType.Partition)
+            {
+                DiskId = 0,
+                Offset = 0,
+                Size = 1 << 16,
+                ObjectName = "C:",
+                ObjectMnemonicName = @"C:\",
+                IsSystemDrive = true,
+                IsOnlyDestructableOffline = true
+            };
             DiskEraseTask.Instance.UserSelectedFileSystemObjects.Clear();
             DiskEraseTask.Instance.UserSelectedFileSystemObjects.Add(system);
             Assert.True(TasksToExecute.Add(DiskEraseTask.Instance));

@@ -35,7 +35,11 @@ namespace QUALERIO.Function.Engine.Commands
                     }
                     Erase(run, task, target);
                 }
-                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                catch (IOException ex)
+                {
+                    run.Report(task, Name(target), false, ex.Message);
+                }
+                catch (UnauthorizedAccessException ex)
                 {
                     run.Report(task, Name(target), false, ex.Message);
                 }
@@ -46,9 +50,16 @@ namespace QUALERIO.Function.Engine.Commands
             }
         }
 
+        /// <summary>
+        /// A target's name in the log and the report: its own, else its device and offset.
+        /// </summary>
         private static string Name(XmlFileSystemObject target) =>
             target.ObjectName.Length > 0 ? target.ObjectName : target.ObjectPath + (target.Offset > 0 ? " +" + target.Offset : string.Empty);
 
+        /// <summary>
+        /// Overwrites the target's range of its device with every pass, its volumes locked; a
+        /// target without a size reaches to the device's end.
+        /// </summary>
         private static void Erase(EngineRun run, BaseTask task, XmlFileSystemObject target)
         {
             string name = Name(target);
@@ -75,6 +86,9 @@ namespace QUALERIO.Function.Engine.Commands
             }
         }
 
+        /// <summary>
+        /// A Windows device is opened through its handle, an image file as a file.
+        /// </summary>
         private static Stream Open(string path) => OperatingSystem.IsWindows() && path.StartsWith(@"\\.\", StringComparison.Ordinal)
             ? new FileStream(VolumeAccess.OpenDevice(path), FileAccess.ReadWrite, 0)
             : new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None, 1, FileOptions.WriteThrough);
@@ -100,6 +114,7 @@ namespace QUALERIO.Function.Engine.Commands
             foreach (string root in roots.Where(root => root.Length > 0))
             {
                 SafeFileHandle volume = VolumeAccess.OpenDevice(@"\\.\" + root.TrimEnd('\\'));
+                // A volume that programs hold can't be locked: it is taken from them if the user wants.
                 if (!VolumeAccess.Control(volume, VolumeAccess.FsctlLockVolume) && VolumeAccess.UnlockWanted(root))
                 {
                     VolumeAccess.Control(volume, VolumeAccess.FsctlDismountVolume);

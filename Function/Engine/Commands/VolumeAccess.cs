@@ -14,9 +14,11 @@ namespace QUALERIO.Function.Engine.Commands
     /// </summary>
     internal static class VolumeAccess
     {
+        // CreateFileW: read and write access, shared with others, the device as it is.
         private const uint GenericReadWrite = 0xC0000000;
         private const uint ShareReadWrite = 3;
         private const uint OpenExisting = 3;
+        // The control codes that lock a volume for this handle alone and take it from every other.
         internal const uint FsctlLockVolume = 0x00090018;
         internal const uint FsctlDismountVolume = 0x00090020;
 
@@ -32,6 +34,7 @@ namespace QUALERIO.Function.Engine.Commands
         internal static bool UnlockWanted(string volume)
         {
             string answer = Settings.Default.CbLockVolume;
+            // AlwaysAsk, or no valid answer stored: the user is asked, through the GUI's handler.
             if (answer != "AlwaysUnlock" && answer != "AlwaysIgnore")
             {
                 RememberDecision = false;
@@ -64,6 +67,9 @@ namespace QUALERIO.Function.Engine.Commands
         internal static SafeFileHandle OpenDevice(string devicePath) =>
             CreateFileW(devicePath, GenericReadWrite, ShareReadWrite, IntPtr.Zero, OpenExisting, 0, IntPtr.Zero);
 
+        /// <summary>
+        /// Sends a control code without data to the device; false when it failed.
+        /// </summary>
         internal static bool Control(SafeFileHandle device, uint code) =>
             DeviceIoControl(device, code, IntPtr.Zero, 0, IntPtr.Zero, 0, out _, IntPtr.Zero);
 
