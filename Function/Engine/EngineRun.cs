@@ -117,7 +117,7 @@ namespace QUALERIO.Function.Engine
         /// long (a disk, the free space of a volume). Where the percent moves, the bar hears of it
         /// without a row of the log (an empty message).
         /// </summary>
-        internal void TargetProgress(BaseTask task, double part)
+        private void TargetProgress(BaseTask task, double part)
         {
             int before = Percent;
             _targetPart = Math.Min(part, 1);
@@ -125,6 +125,16 @@ namespace QUALERIO.Function.Engine
             {
                 Progress(task, string.Empty, true, false);
             }
+        }
+
+        /// <summary>
+        /// Counts the bytes written of a target that takes long, total bytes in all, into the run's
+        /// progress.
+        /// </summary>
+        internal Action<long> ProgressByBytes(BaseTask task, double total)
+        {
+            long done = 0;
+            return count => TargetProgress(task, (done += count) / total);
         }
 
         /// <summary>

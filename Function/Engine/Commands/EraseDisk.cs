@@ -69,12 +69,9 @@ namespace QUALERIO.Function.Engine.Commands
                 using (Stream device = Open(target.LocalPath))
                 {
                     long length = target.Size > 0 ? target.Size : device.Length - target.Offset;
-                    // The bytes of every pass, for the run's progress.
-                    double total = (double)length * run.Passes.Count;
-                    long done = 0;
                     if (EraseFile.Overwrite(device, target.Offset, length, run.Passes, () => run.Cancelled,
                         pass => run.Progress(task, string.Format(Strings.DiskPassDone, name, pass, run.Passes.Count), true, false),
-                        count => run.TargetProgress(task, (done += count) / total)))
+                        run.ProgressByBytes(task, (double)length * run.Passes.Count)))
                     {
                         run.Report(task, name, true, Strings.SecurelyDeleted);
                     }
