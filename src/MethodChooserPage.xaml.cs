@@ -33,6 +33,9 @@ namespace QUALERIO {
             // its own initializer.
             methodchooser = this;
             InitializeComponent();
+            // A new chooser's boxes are unchecked, so no earlier chooser's analysis or shutdown carries over.
+            LastPage.AnalyseOnly = false;
+            LastPage._automaticlShutdownAfterExecution = false;
             InitMethodList();
             SetMethod(SettingsClass.StdMethod);
 

@@ -142,7 +142,7 @@ namespace QUALERIO.Function.Task
 
         protected override IEnumerable<XmlFileSystemObject> PredefinedTargetObjects =>
             Environment.GetEnvironmentVariable("SystemDrive") is string drive && drive.Length > 0
-                ? DeleteWindowsAndAppFilesTask.Existing(XmlFileSystemObjectType.File, drive + @"\*\*.chk")
+                ? DeleteWindowsAndAppFilesTask.Existing(XmlFileSystemObjectType.File, drive + @"\FOUND.*\*.chk")
                 : Enumerable.Empty<XmlFileSystemObject>();
     }
 

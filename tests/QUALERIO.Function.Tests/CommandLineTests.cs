@@ -49,6 +49,7 @@ namespace QUALERIO.Function.Tests
         public void ASecureMoveLeavesTheFilesAtTheTargetAndErasesTheOriginals()
         {
             string a = Work.File("from/a.txt", "first"), b = Work.File("from/docs/b.txt", "second");
+            Work.File("from/docs/deeper/c.txt", "third");
             using var target = new TempFolder();
             ShellHandsOver(5, target.Path, a, Path.GetDirectoryName(b));
 
@@ -60,6 +61,7 @@ namespace QUALERIO.Function.Tests
 
             Assert.Equal("first", File.ReadAllText(Path.Combine(target.Path, "a.txt")));
             Assert.Equal("second", File.ReadAllText(Path.Combine(target.Path, "docs", "b.txt")));
+            Assert.Equal("third", File.ReadAllText(Path.Combine(target.Path, "docs", "deeper", "c.txt")));
             Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(Work.Path, "from")));
         }
 

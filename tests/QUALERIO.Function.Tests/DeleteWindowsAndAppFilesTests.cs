@@ -85,7 +85,7 @@ namespace QUALERIO.Function.Tests
         public void OnlyTheCheckDiskFilesGo()
         {
             string[] chk = { Work.File("FOUND.000/FILE0000.CHK", "x"), Work.File("FOUND.001/file0001.chk", "y") };
-            string[] kept = { Work.File("FOUND.000/notes.txt", "z"), Work.File("top.chk", "t"), Work.File("FOUND.001/deeper/FILE0002.CHK", "d") };
+            string[] kept = { Work.File("FOUND.000/notes.txt", "z"), Work.File("top.chk", "t"), Work.File("MyApp/data.chk", "m"), Work.File("FOUND.001/deeper/FILE0002.CHK", "d") };
 
             WithVariable("SystemDrive", Work.Path, () =>
             {
