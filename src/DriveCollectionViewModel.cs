@@ -69,9 +69,8 @@ namespace QUALERIO
             }
 
             /// <summary>
-            /// The Image controls created here are local and never returned or stored, so this
-            /// method leaves ImageSource and WarningImageSource unchanged. Any exception is
-            /// swallowed.
+            /// Sets ImageSource and WarningImageSource from the disk's type and comment. Any
+            /// exception is swallowed.
             /// </summary>
             public void SetImage()
             {
@@ -115,6 +114,8 @@ namespace QUALERIO
                     {
                         Helper.SetImageSource(warningImage, "SolidEraseIcon");
                     }
+                    ImageSource = (BitmapSource)drivetypeImage.Source;
+                    WarningImageSource = (BitmapSource)warningImage.Source;
                 }
                 catch (Exception)
                 {
@@ -180,6 +181,8 @@ namespace QUALERIO
                     {
                         Helper.SetImageSource(warningImage, "SolidEraseIcon");
                     }
+                    ImageSource = (BitmapSource)drivetypeImage.Source;
+                    WarningImageSource = (BitmapSource)warningImage.Source;
                 }
                 catch (Exception)
                 {

@@ -154,6 +154,8 @@ namespace QUALERIO {
         }
 
         private void showInformations() {
+            // Each load counts the targets anew.
+            ToDeleteAmountInByte = 0;
             partitions = PartitionModel.partitionCollection(false, !Function.Properties.Settings.Default.ShowUnpartitionedAreas, false, false);
 
             if (Function.Properties.Settings.Default.TotalErase) {
@@ -196,6 +198,13 @@ namespace QUALERIO {
                 // Only the digits of the Cycles text are kept so it can be parsed as a pass count;
                 // text with no digits leaves an empty string, which int.Parse rejects.
                 cycles = new string(SelectedTMethod.Cycles.Where(c => char.IsDigit(c)).ToArray());
+                // If a time calculation is already running it is only asked to cancel, and no new
+                // calculation is started here.
+                if (!backgroundWorkerCalculateTime.IsBusy) {
+                    backgroundWorkerCalculateTime.RunWorkerAsync();
+                } else {
+                    backgroundWorkerCalculateTime.CancelAsync();
+                }
             }));
         }
 
@@ -220,7 +229,7 @@ namespace QUALERIO {
             // showInformations or the selection handler, so this worker must not start before one
             // of them has set it.
             if (ToDeleteAmountInByte * int.Parse(cycles) > 1000000000) {
-                System.IO.Path.GetTempFileName();
+                System.IO.File.Delete(System.IO.Path.GetTempFileName());
                 long val = -1;
                 // Mount points are tried in order and the first one that returns a measurement
                 // other than -1 is used; if every one returns -1, or the list is empty, the
@@ -309,8 +318,9 @@ namespace QUALERIO {
             // The dialog appears only when every free-space task targets exactly one object and
             // that object is an internal NTFS drive; any other free-space task, or none at all,
             // returns true without asking.
-            if (!TasksToExecute.MarkedForExecution.OfType<FreeSpaceWipingTask>().Any(action => (!action.ContainsUserSelectedObjectOfType(XmlFileSystemObjectType.Drive, XmlDiskType.LocalInternalNtfs) ||
-                                                                                               action.UserSelectedFileSystemObjects.Count != 1))) {
+            var freeSpaceTasks = TasksToExecute.MarkedForExecution.OfType<FreeSpaceWipingTask>();
+            if (!freeSpaceTasks.Any() || freeSpaceTasks.Any(action => (!action.ContainsUserSelectedObjectOfType(XmlFileSystemObjectType.Drive, XmlDiskType.LocalInternalNtfs) ||
+                                                                       action.UserSelectedFileSystemObjects.Count != 1))) {
                 return true;
             }
 
@@ -411,6 +421,7 @@ namespace QUALERIO {
             IsSSD = false;
             string unit;
             foreach (BaseTask task in TasksToExecute.MarkedForExecution) {
+                gesamt = 0;
                 if (task is DiskEraseTask) {
                     var buffer1 = new List<XmlFileSystemObject>();
                     var buffer2 = new List<XmlFileSystemObject>();
@@ -433,14 +444,12 @@ namespace QUALERIO {
 
                         if (item.ObjectType == XmlFileSystemObjectType.Partition) {
                             if (buffer1.Count != 0) {
-                                foreach (XmlFileSystemObject item2 in buffer1) {
-                                    // A partition is added only when a drive with the same DiskId
-                                    // already seen is not among the task targets; with no drive
-                                    // seen yet, the partition is counted directly below.
-                                    if ((item2.DiskId == item.DiskId) && !task.PredefinedAndUserTargetObjects.Contains(item2)) {
-                                        gesamt += item.Size;
-                                        buffer2.Add(item);
-                                    }
+                                // A partition is added only when no drive with the same DiskId
+                                // was seen, since that drive's size holds it; with no drive seen
+                                // yet, the partition is counted directly below.
+                                if (!buffer1.Any(item2 => item2.DiskId == item.DiskId)) {
+                                    gesamt += item.Size;
+                                    buffer2.Add(item);
                                 }
 
                                 continue;
@@ -621,21 +630,13 @@ namespace QUALERIO {
                 }));
             }
 
-            // If a time calculation is already running it is only asked to cancel, and no new
-            // calculation is started here.
-            if (!backgroundWorkerCalculateTime.IsBusy) {
-                backgroundWorkerCalculateTime.RunWorkerAsync();
-            } else {
-                backgroundWorkerCalculateTime.CancelAsync();
-            }
-
             return information;
         }
 
         /// <summary>
         /// Matches by the first three characters of the partition name, such as a drive root,
         /// appearing anywhere in the path. A name shorter than three characters throws, and the
-        /// catch then returns false without checking the other partitions.
+        /// catch goes on with the other partitions.
         /// </summary>
         private bool isOnSSD(string filePath) {
             foreach (XmlFileSystemObject part in partitions) {
@@ -644,7 +645,6 @@ namespace QUALERIO {
                         return true;
                     }
                 } catch {
-                    return false;
                 }
             }
             return false;

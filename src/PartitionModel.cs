@@ -118,9 +118,9 @@ namespace QUALERIO
             // current data.
             FunctionCore.ServiceInterface.RefreshDrives();
             ObservableCollection<XmlFileSystemObject> hierarchiList = new ObservableCollection<XmlFileSystemObject>();
-            // The policy flags are passed negated. A policy that does not allow drive or volume
-            // erase therefore turns the matching argument on.
-            foreach (XmlFileSystemObject fsObject in ManagedMethods.GetDrivesAndRegions(excludeRawPartitions, excludeUnpartitionedAreas, !SettingsClass.Policy_AllowDriveErase, !SettingsClass.Policy_AllowVolumeErase))
+            // The policy flags are passed negated. A caller's request, or a policy that does not
+            // allow drive or volume erase, therefore turns the matching argument on.
+            foreach (XmlFileSystemObject fsObject in ManagedMethods.GetDrivesAndRegions(excludeRawPartitions, excludeUnpartitionedAreas, disableDisks || !SettingsClass.Policy_AllowDriveErase, disableRegions || !SettingsClass.Policy_AllowVolumeErase))
             {
                 hierarchiList.Add(fsObject);
             }
@@ -133,7 +133,9 @@ namespace QUALERIO
                     systemObject.ObjectIsDisabled = true;
                 }
 
-                if (systemObject.ObjectType == XmlFileSystemObjectType.VOLUME && hierarchiList.All(d => d.ObjectPath == systemObject.ObjectPath && d.ObjectType == XmlFileSystemObjectType.PARTITION && d.IsUneraseable))
+                // A volume is disabled when it lies on partitions and all of them are uneraseable.
+                var volumePartitions = hierarchiList.Where(d => d.ObjectPath == systemObject.ObjectPath && d.ObjectType == XmlFileSystemObjectType.PARTITION).ToList();
+                if (systemObject.ObjectType == XmlFileSystemObjectType.VOLUME && volumePartitions.Count != 0 && volumePartitions.All(d => d.IsUneraseable))
                 {
                     systemObject.ObjectIsDisabled = true;
                     systemObject.CommentText = Strings.RegionsWithBootOrSystemExistWarning;

@@ -144,9 +144,9 @@ namespace QUALERIO
         }
 
         /// <summary>
-        /// Selects all rows of every drive grid whose first item is on the USB bus. Finish is
-        /// enabled only if some input was typed. Any exception, such as an empty grid at Items[0],
-        /// is swallowed.
+        /// Selects all rows of every drive grid whose first item is on the USB bus; an empty grid
+        /// is passed over. Finish is enabled only if some input was typed. Any exception is
+        /// swallowed.
         /// </summary>
         private void chkDelExternal_Checked(object sender, RoutedEventArgs e)
         {
@@ -154,7 +154,7 @@ namespace QUALERIO
             {
                 foreach (var dg in Helper.GetVisualChildCollection<DataGrid>(DriveList.drives))
                 {
-                    if (((DriveCollectionViewModel.Partition)dg.Items[0]).Item.BusType == FunctionCore.XmlBusType.Usb)
+                    if (dg.Items.Count != 0 && ((DriveCollectionViewModel.Partition)dg.Items[0]).Item.BusType == FunctionCore.XmlBusType.Usb)
                     {
                         dg.SelectAll();
                     }
@@ -169,7 +169,7 @@ namespace QUALERIO
         {
             foreach (var dg in Helper.GetVisualChildCollection<DataGrid>(DriveList.drives))
             {
-                if (((DriveCollectionViewModel.Partition)dg.Items[0]).Item.BusType == FunctionCore.XmlBusType.Usb)
+                if (dg.Items.Count != 0 && ((DriveCollectionViewModel.Partition)dg.Items[0]).Item.BusType == FunctionCore.XmlBusType.Usb)
                 {
                     dg.UnselectAll();
                 }

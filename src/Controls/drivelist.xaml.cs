@@ -194,11 +194,9 @@ namespace QUALERIO.Controls
                         case XmlFileSystemObjectType.Drive:
                             foreach (var dg in ar)
                             {
-                                // A grid is matched to a disk by the disk of its first row, so
-                                // every grid must have at least one row. An empty grid throws, and
-                                // the exception is logged here, which stops restoring the
-                                // remaining entries.
-                                if (((DriveCollectionViewModel.Partition)dg.Items[0]).Item.DiskId == src.DiskId)
+                                // A grid is matched to a disk by the disk of its first row; an
+                                // empty grid matches none.
+                                if (dg.Items.Count != 0 && ((DriveCollectionViewModel.Partition)dg.Items[0]).Item.DiskId == src.DiskId)
                                 {
                                     // A drive entry means the whole disk was chosen, so every row
                                     // of that disk is selected.
@@ -210,7 +208,7 @@ namespace QUALERIO.Controls
                         case XmlFileSystemObjectType.Partition:
                             foreach (var dg in ar)
                             {
-                                if (((DriveCollectionViewModel.Partition)dg.Items[0]).Item.DiskId == src.DiskId)
+                                if (dg.Items.Count != 0 && ((DriveCollectionViewModel.Partition)dg.Items[0]).Item.DiskId == src.DiskId)
                                 {
                                     foreach (DriveCollectionViewModel.Partition p in dg.Items)
                                     {
@@ -242,6 +240,10 @@ namespace QUALERIO.Controls
                 List<DataGrid> ar = Helper.GetVisualChildCollection<DataGrid>(MainWindow.main);
                 foreach (var dg in ar)
                 {
+                    if (dg.Items.Count == 0)
+                    {
+                        continue;
+                    }
                     XmlFileSystemObject src = ((DriveCollectionViewModel.Partition)dg.Items[0]).Item;
                     // USB, virtual and VHD disks are excluded, matching the set that total erase
                     // selects in chkTotalErase_Checked.
@@ -568,6 +570,10 @@ namespace QUALERIO.Controls
             {
                 foreach (DataGrid dg in Helper.GetVisualChildCollection<DataGrid>(this))
                 {
+                    if (dg.Items.Count == 0)
+                    {
+                        continue;
+                    }
                     XmlFileSystemObject xfso = ((DriveCollectionViewModel.Partition)dg.Items[0]).Item;
                     if (xfso.BusType == XmlBusType.USB)
                     {
@@ -636,17 +642,19 @@ namespace QUALERIO.Controls
                         }
                     }
                 }
-                // A change with no added items is treated as a pure removal.
+                // A change with no added items is treated as a pure removal. Disabled rows are
+                // left out of a copy, since the event's own list can't be changed.
                 if (e.AddedItems.Count != 0)
                 {
+                    System.Collections.ArrayList addedItems = new System.Collections.ArrayList(e.AddedItems);
                     foreach (DriveCollectionViewModel.Partition partition in e.AddedItems)
                     {
                         if (partition.Item.ObjectIsDisabled)
                         {
-                            e.AddedItems.Remove(partition);
+                            addedItems.Remove(partition);
                         }
                     }
-                    drives.AddSelectedItems(e.AddedItems);
+                    drives.AddSelectedItems(addedItems);
                 }
                 else
                 {

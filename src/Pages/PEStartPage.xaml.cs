@@ -108,9 +108,9 @@ namespace QUALERIO.Pages
                     dataVolume += (decimal)filesystemobject.Size;
                 }
             }
-            // The running total is added to, not assigned, so a second run on the same page
-            // instance counts the targets twice.
-            ToDeleteAmountInByte += (long)dataVolume;
+            // The total is assigned, so a second run on the same page instance counts the
+            // targets once.
+            ToDeleteAmountInByte = (long)dataVolume;
             if (QUALERIO.Function.Properties.Settings.Default.TotalErase == true)
             {
                 // The worker runs off the UI thread, so every TextBlock update is marshalled
@@ -129,7 +129,7 @@ namespace QUALERIO.Pages
             // int.Parse throws if that text held no digits.
             if (ToDeleteAmountInByte * int.Parse(cycles) > 1000000000)
             {
-                var path = Path.GetTempFileName();
+                File.Delete(Path.GetTempFileName());
                 long timeForGigabyte = -1;
                 // Volumes are tried in enumeration order, and the first one that returns a time
                 // other than -1 supplies the only figure used. A single write-speed number is

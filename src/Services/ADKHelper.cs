@@ -109,7 +109,7 @@ namespace QUALERIO.Services
                 {
                     return "AddOnNeeded";
                 }
-                if (peAddOn && deploymentTools)
+                if (versionCorrect && peAddOn && deploymentTools)
                 {
                     return result;
                 }
