@@ -586,7 +586,7 @@ namespace QUALERIO
         private void DelBookmarks_Checked(object sender, RoutedEventArgs e)
         {
             // Unlike the other Checked handlers, an unchecked box here also disables Next. With no
-            // browser checked, this one returns without touching the Next button.
+            // browser checked, Next is disabled as in the other handlers.
             if (!DelBookmarks.IsChecked.Value)
             {
                 Helper.DisableNextButton();
@@ -596,8 +596,12 @@ namespace QUALERIO
 
             if (!DelChrome.IsChecked.Value)
                 if(!DelEdge.IsChecked.Value)
-                    if (!DelFirefox.IsChecked.Value)                        
+                    if (!DelFirefox.IsChecked.Value)
+                    {
+                        Helper.DisableNextButton();
+                        MainWindow.main.IsDirty = false;
                         return;
+                    }
 
             if ((bool) DelEdge.IsChecked && DelEdge.IsEnabled)
             {

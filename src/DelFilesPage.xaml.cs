@@ -331,13 +331,15 @@ namespace QUALERIO
                     }
                     model.AddFileToList(file);
 
+                    // The queued update reads its own copy, since the counter goes on.
+                    int count = i;
                     Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new System.Action(() =>
                     {
 
 
                         // The total is the number of names the dialog returned. The counter goes
                         // up by one after each entry is added.
-                        percentageTB.Text = i + " " + PageStrings.of + " " + fileDialog.FileNames.Count();
+                        percentageTB.Text = count + " " + PageStrings.of + " " + fileDialog.FileNames.Count();
                     }));
 
 
@@ -365,10 +367,11 @@ namespace QUALERIO
                     }
 
                     model.AddFolderToList(file);
+                    int count = i;
                     Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new System.Action(() =>
                     {
 
-                        percentageTB.Text = i + " " + PageStrings.of + " " + fileDialog.FileNames.Count();
+                        percentageTB.Text = count + " " + PageStrings.of + " " + fileDialog.FileNames.Count();
                     }));
 
                     var result1 = i++;
@@ -411,10 +414,9 @@ namespace QUALERIO
                         e.Cancel = true;
                         return;
                     }
-                    // Dropped paths carry no file or folder flag. A name with an extension goes
-                    // through AddFileToList and any other through AddFolderToList, so the decision
-                    // rests on the name alone.
-                    if (System.IO.Path.HasExtension(file))
+                    // Dropped paths carry no file or folder flag. An existing file goes through
+                    // AddFileToList and any other path through AddFolderToList.
+                    if (System.IO.File.Exists(file))
                         model.AddFileToList(file);
                     else
                         model.AddFolderToList(file);

@@ -36,12 +36,12 @@ namespace QUALERIO
             // message.
             if (!System.IO.File.Exists(fileName)) return;
 
-            // The duplicate test rebuilds the full path as directory + "\" + name, for example
-            // "C:\Temp" + "\" + "a.txt". It is an exact, case-sensitive string match, so the same
+            // The duplicate test rebuilds the full path from directory and name, for example
+            // "C:\Temp" and "a.txt". It is an exact, case-sensitive string match, so the same
             // file written with different casing is added again.
             if (this.Files != null)
                 foreach (FileSystemObjectDataGridViewRow item in this.Files)
-                    if ((item.FileSystemObjectPath  + @"\" + item.FileSystemObjectName) == fileName)
+                    if (Path.Combine(item.FileSystemObjectPath, item.FileSystemObjectName) == fileName)
                     {
                         return;
                     }
@@ -70,7 +70,7 @@ namespace QUALERIO
 
             if (this.Files != null)
                 foreach (FileSystemObjectDataGridViewRow item in this.Files)
-                    if (item.FileSystemObjectPath == filePath)
+                    if (Path.Combine(item.FileSystemObjectPath, item.FileSystemObjectName) == filePath)
                     {
                         return;
                     }

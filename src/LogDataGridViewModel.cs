@@ -35,7 +35,7 @@ namespace QUALERIO
                 Message = message;
                 Date = date;
             }
-            internal LastPage.TaskStatus ProgressStatus { get; set; }
+            internal LastPage.TaskStatus ProgressStatus { get { return _progressStatus; } set { _progressStatus = value; } }
             public string Message { get; set; }
             public DateTime Date { get; set; }
             /// <summary>
@@ -108,7 +108,7 @@ namespace QUALERIO
         {
             lock (_syncLock) {
             this.LogMessages.Add(new LogDataGridViewRow(
-                result: true, message: message, progressStatus: taskStatus, date: date));
+                result: result, message: message, progressStatus: taskStatus, date: date));
             }
         }
         /// <summary>

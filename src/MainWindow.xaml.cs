@@ -193,9 +193,13 @@ namespace QUALERIO
                                     }
                                 }
                             }
-                            // Returning here skips the constructor's tail: the statistics reset,
-                            // the QuestionEvent subscription and the TotalErase reset. So in PE
-                            // with a loaded deletion list, none of these happen.
+                            // The statistics start unset and engine questions get their dialog,
+                            // as at the constructor's tail; returning here skips only its
+                            // TotalErase reset.
+                            objects = -1;
+                            amount = -1;
+                            lastFileSearch = DateTime.Now;
+                            MessageChannel.QuestionEvent += QuestionEvent_Occurred;
                             return;
                         }
                         // A file that exists but fails to load is only logged, and the search goes
@@ -342,8 +346,8 @@ namespace QUALERIO
                 FunctionCore.Constants.CommandLineArgs.StartInSilentMode = false;
                 return;
             }
-            // First and ElementAt below need the journal to hold at least one and two entries. The
-            // query is evaluated anew each time it is read.
+            // First below needs the journal to hold at least one entry; ElementAt(1) is read only
+            // where it holds two. The query is evaluated anew each time it is read.
             IEnumerable<JournalEntry> backstack = _mainFrame.BackStack.OfType<JournalEntry>();
             //disable back button if security window is active
             if (Application.Current.Windows.OfType<SecurityForm>().Any() || (sender as Button).Name == "SecurityFormBackButton") return;
@@ -414,7 +418,7 @@ namespace QUALERIO
             {
                 // ElementAt(1) is the page before the method chooser. Coming from disk or
                 // free-space erase, the user is asked before everything is discarded.
-                if (backstack.ElementAt(1).Name == "DelDrivesPage" || backstack.ElementAt(1).Name == "DelFreeSpacePage")
+                if (backstack.Count() > 1 && (backstack.ElementAt(1).Name == "DelDrivesPage" || backstack.ElementAt(1).Name == "DelFreeSpacePage"))
                 {
                     var messageTwoButton = new QUALERIO.Controls.CustomMessageWindow(Strings.ApplyChangesWithoutDeletionListQuestion, false, true);
                     bool? dialogResult = messageTwoButton.ShowDialog();
@@ -450,7 +454,7 @@ namespace QUALERIO
             {
                 // Leaving the method chooser that followed an analysis stops the scan and may
                 // remove its report, as on the scan page itself.
-                if (backstack.ElementAt(1).Name == "ScanPage")
+                if (backstack.Count() > 1 && backstack.ElementAt(1).Name == "ScanPage")
                 {
                     var messageTwoButton = new QUALERIO.Controls.CustomMessageWindow(Strings.ApplyChangesWithoutDeletionListQuestion, false, true);
                     bool? dialogResult = messageTwoButton.ShowDialog();
@@ -631,6 +635,8 @@ namespace QUALERIO
                     bool res = (bool)dialogResult;
                     if (res == true)
                     {
+                        IsDirty = false;
+                        TasksToExecute.Clear();
                         _mainFrame.Navigate(new UpdateAboutPage());
                     }
                     if (res == false)

@@ -90,7 +90,7 @@ namespace QUALERIO
         /// <returns>UI Culture of the system</returns>
         private CultureInfo GetCulture()
         {
-            return CultureInfo.DefaultThreadCurrentUICulture;
+            return CultureInfo.DefaultThreadCurrentUICulture ?? CultureInfo.CurrentUICulture;
         }
 
     }

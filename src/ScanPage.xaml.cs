@@ -63,8 +63,8 @@ namespace QUALERIO
       MainWindow.main.IsDirty = true;
 
       // mainTaskCount is the number of enabled analyses, 0 to 3, and it divides the bar into equal
-      // slots. It is only incremented, so a second Loaded event on the same page counts the
-      // analyses again.
+      // slots. It is counted anew on every Loaded event.
+      this.mainTaskCount = 0;
       if (QUALERIO.Function.Properties.Settings.Default.AnalyseBrowserData)
       {
         this.mainTaskCount++;
@@ -108,10 +108,9 @@ namespace QUALERIO
       // interleave their reads and writes of ProgressPercentageTotal.
       lock (LockObj)
       {
-        setProgressBar(e);
-
         if (e.ScanProgress != null)
         {
+          setProgressBar(e);
           txtItemsFound.Text = e.ScanProgress.CurrentTaskText;
         }
       }

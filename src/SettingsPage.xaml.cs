@@ -650,7 +650,7 @@ namespace QUALERIO
         {
             // ShowDialog returns a nullable bool, so only an explicit true counts as confirmation.
             // False or null leaves through the else branch. In that case LogGui keeps its old
-            // value, while the checkbox keeps the state the user just gave it.
+            // value, and the checkbox is set back to it.
             const bool OOAOk = true;
 
             if (LoggingChangedFromUser)
@@ -675,13 +675,16 @@ namespace QUALERIO
                 }
                 else
                 {
+                    LoggingChangedFromUser = false;
+                    Logging.IsChecked = SettingsClass.LogGui;
+                    LoggingChangedFromUser = true;
                     return;
                 }
 
                 // LogGui is written only after the helper has exited, and only when the dialog
                 // returned true.
                 SettingsClass.LogGui = true;
-                var assembly = System.Reflection.Assembly.GetEntryAssembly().Location;
+                var assembly = Environment.ProcessPath;
                 // The name stays empty when the entry assembly matches none of the suffixes below.
                 // The checks are independent ifs, so the last matching suffix wins. ToUpper makes
                 // the suffix test case-insensitive.
@@ -747,13 +750,16 @@ namespace QUALERIO
                 }
                 else
                 {
+                    LoggingChangedFromUser = false;
+                    Logging.IsChecked = SettingsClass.LogGui;
+                    LoggingChangedFromUser = true;
                     return;
                 }
 
                 // Written only after the confirmed restart. A cancelled dialog returns before this
                 // line.
                 SettingsClass.LogGui = false;
-                var assembly = System.Reflection.Assembly.GetEntryAssembly().Location;
+                var assembly = Environment.ProcessPath;
                 string applicationName = "";
 
                 {

@@ -51,8 +51,9 @@ namespace QUALERIO
         public void CreateCollections()
         {
             // A new collection is created on every call, so groups from an earlier call are not
-            // carried over.
+            // carried over. It is filled off the UI thread, under the same lock as the first one.
             Tasks = new ObservableCollection<Task>();
+            BindingOperations.EnableCollectionSynchronization(Tasks, _syncLock);
 
             // Groups appear in the order of MarkedForExecution. Tasks matching none of the
             // branches below are left out.

@@ -85,11 +85,12 @@ namespace QUALERIO.Services
         /// </summary>
         public static Int64 GetFreeSpaceAmount()
         {
-            // Starting at -1 means the summed total is one byte low; with ScanFreeSpace off it
-            // stays -1, and the check below then returns -1 for any non-negative stored amount.
+            // With ScanFreeSpace off it stays -1, and the check below then returns -1 for any
+            // non-negative stored amount; otherwise the sum starts at 0.
             Int64 returnval = -1;
             if (Settings.Default.ScanFreeSpace)
             {
+                returnval = 0;
                 foreach (DriveInfo d in DriveInfo.GetDrives())
                 {
                     if (d.IsReady == true && d.DriveType == DriveType.Fixed)
