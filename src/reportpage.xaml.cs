@@ -211,10 +211,12 @@ namespace QUALERIO
 
                 model.AddRow(report);
 
+                // The queued update reads its own copy, since the counter goes on.
+                int count = counter;
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Render,
                                                 new Action(() =>
                                                 {
-                                                    percentageTB.Text = counter + " " + QUALERIO.Pages.PageStrings.of + " " + reports.Count();
+                                                    percentageTB.Text = count + " " + QUALERIO.Pages.PageStrings.of + " " + reports.Count();
                                                 }
                                                     ));
                 backgroundWorker.ReportProgress(0, report);
@@ -324,10 +326,11 @@ namespace QUALERIO
 
                     #endregion
 
+                    int count = i + 1;
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Render,
                                                 new Action(() =>
                                                 {
-                                                    percentageTB.Text = (i + 1) + " " + QUALERIO.Pages.PageStrings.of + " " + toDelete.Count();
+                                                    percentageTB.Text = count + " " + QUALERIO.Pages.PageStrings.of + " " + toDelete.Count();
                                                 }
                                                     ));
 
@@ -335,8 +338,12 @@ namespace QUALERIO
                     // every delete has succeeded, so after a failure no row leaves the grid.
                     if (DeleteReports.DeleteReportsList(toDelete[i]) == false)
                     {
-                        ErrorForm ErrorFormWindow = new ErrorForm(Strings.ReportCouldnotBeDeleted);
-                        ErrorFormWindow.Show();
+                        // The window must be created on the UI thread.
+                        this.Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() =>
+                        {
+                            ErrorForm ErrorFormWindow = new ErrorForm(Strings.ReportCouldnotBeDeleted);
+                            ErrorFormWindow.Show();
+                        }));
                         return;
                     }
 
@@ -423,7 +430,7 @@ namespace QUALERIO
             {
                 backgroundWorker.CancelAsync();
             }
-            else if (bgWorkerDeleteReports != null)
+            if (bgWorkerDeleteReports != null)
             {
                 bgWorkerDeleteReports.CancelAsync();
             }
@@ -437,7 +444,7 @@ namespace QUALERIO
             {
                 backgroundWorker.CancelAsync();
             }
-            else if (bgWorkerDeleteReports != null)
+            if (bgWorkerDeleteReports != null)
             {
                 bgWorkerDeleteReports.CancelAsync();
             }

@@ -50,11 +50,14 @@ namespace QUALERIO.QUALERIOReport {
         public string Type { get; set; }
         public string Name { get; set; }
         public List<DataGroup> DataGroups { get; set; }
+        /// <summary>
+        /// Both hand out the report's groups.
+        /// </summary>
         public System.Collections.IEnumerable MoveNext() {
-            return this.MoveNext();
+            return DataGroups;
         }
         public System.Collections.IEnumerable GetEnumerator() {
-            return this.GetEnumerator();
+            return DataGroups;
         }
     }
 

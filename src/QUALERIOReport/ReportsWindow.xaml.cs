@@ -105,7 +105,7 @@ namespace QUALERIO.QUALERIOReport {
 						Status.Text = item.Data;
 						break;
 					case "Status":
-						if(item.Data != XmlReportStatus.Success.ToString() || item.Data != XmlReportStatus.FAILED.ToString() || item.Data != XmlReportStatus.NotAllAction.ToString())
+						if(item.Data != XmlReportStatus.Success.ToString() && item.Data != XmlReportStatus.FAILED.ToString() && item.Data != XmlReportStatus.NotAllAction.ToString())
 							Status.Foreground = new SolidColorBrush(Colors.Black);
 						break;
 					default:
@@ -193,9 +193,14 @@ namespace QUALERIO.QUALERIOReport {
 
 		/// <summary>
 		/// Runs on the UI thread and restores the opacity, the enabled buttons and the print flag
-		/// even after a cancel.
+		/// even after a cancel. A job that failed is logged and shown.
 		/// </summary>
 		private void backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e) {
+			if (e.Error != null) {
+				FunctionCore.Helper.LogException(e.Error);
+				ErrorForm error = new ErrorForm(ReportStrings.ErrorOccured);
+				error.Show();
+			}
 			Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new Action(() => {
 				MainContent.Opacity = 1;
 			}));
@@ -312,14 +317,19 @@ namespace QUALERIO.QUALERIOReport {
 				if (backgroundWorker.CancellationPending) {
 					return;
 				}
-				// The dialog is opened from the worker thread.
-				var saveFileDialog = new Microsoft.Win32.SaveFileDialog();
-				saveFileDialog.DefaultExt = "*.xlsx";
-				saveFileDialog.Filter = "Excel 2010 |*.xlsx";
-				saveFileDialog.AddExtension = true;
-				saveFileDialog.InitialDirectory = QUALERIO.Function.Properties.Settings.Default.ReportsFolder;
-				saveFileDialog.FileName = Path.GetFileNameWithoutExtension(_pathToReport);
-				if (saveFileDialog.ShowDialog() == true) {
+				// The dialog is made and shown on the UI thread, over this window, while the worker
+				// waits.
+				Microsoft.Win32.SaveFileDialog saveFileDialog = null;
+				bool? fileChosen = Dispatcher.Invoke(() => {
+					saveFileDialog = new Microsoft.Win32.SaveFileDialog();
+					saveFileDialog.DefaultExt = "*.xlsx";
+					saveFileDialog.Filter = "Excel 2010 |*.xlsx";
+					saveFileDialog.AddExtension = true;
+					saveFileDialog.InitialDirectory = QUALERIO.Function.Properties.Settings.Default.ReportsFolder;
+					saveFileDialog.FileName = Path.GetFileNameWithoutExtension(_pathToReport);
+					return saveFileDialog.ShowDialog(this);
+				});
+				if (fileChosen == true) {
 					Dispatcher.BeginInvoke(DispatcherPriority.Render, new Action(() => {
 						ProgressText.Text = ReportStrings.SavingFile;
 					}));
@@ -438,7 +448,7 @@ namespace QUALERIO.QUALERIOReport {
 				return;
 			}
 			// The content height is only set while the result would stay positive.
-			if ((Mwnd.Height - 30 - GeneralInfoPanel.ActualHeight - 48) > 0)
+			if ((Mwnd.Height - 30 - 40 - GeneralInfoPanel.ActualHeight - BottomBorder.ActualHeight) > 0)
 				MainContent.Height = Mwnd.Height - 30 - 40 - GeneralInfoPanel.ActualHeight - BottomBorder.ActualHeight;
 		}
 
